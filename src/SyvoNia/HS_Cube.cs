@@ -1,0 +1,163 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+
+namespace SyvoNia
+{
+    /// <summary>
+    /// A box centred on ShapePosition, built from 36 unindexed vertices (12 triangles, two per
+    /// face), with ShapeSize as the half-extent on each axis.
+    /// </summary>
+    public class HS_Cube
+    {
+        public Vector3 ShapeSize;
+        public Vector3 ShapePosition;
+        public VertexPositionNormalTexture[] ShapeVertices = null;
+        public int ShapeTriangles;
+        public VertexBuffer ShapeBuffer;
+        /// <summary>
+        /// Only read inside BuildShape, which runs from the constructor, so setting this after
+        /// construction does not change the uploaded vertices.
+        /// </summary>
+        public bool ReverseTex = false;
+        
+        public HS_Cube(Vector3 position, Vector3 size, GraphicsDevice GfxDev)
+        {
+            ShapeSize = size;
+            ShapePosition = position;
+            BuildShape();
+
+            // The vertex buffer comes from HS_Cube_Data and is created once, sized from the first
+            // cube's vertex count. Every cube has 36 vertices, so that size fits all of them.
+            if (!HS_Cube_Data.Init)
+                HS_Cube_Data.InitShapeBuffer(GfxDev, ShapeVertices.Length);
+
+            // Every cube takes the same buffer reference, and SetData writes this cube's vertices
+            // into it, replacing whatever the previous cube wrote.
+            ShapeBuffer = HS_Cube_Data.ShapeBuffer;
+            ShapeBuffer.SetData(ShapeVertices);
+        }
+
+        private void BuildShape()
+        {
+            // The count must stay in step with the array size: 12 triangles times 3 vertices
+            // equals 36.
+            ShapeTriangles = 12;
+            ShapeVertices = new VertexPositionNormalTexture[36];
+            Vector3 Offset;
+
+            #region Vertice Positions
+            // Each corner is the position plus a ±1 offset scaled by ShapeSize. For example,
+            // position (0,0,0) and size (2,1,3) put NWF at (-2,1,-3) and SEB at (2,-1,3), so the
+            // box is 4 by 2 by 6.
+            Offset.X = -1;
+            Offset.Y = 1;
+            Offset.Z = -1;
+            Vector3 NWF = ShapePosition + Offset * ShapeSize;
+
+            Offset.Y = -1;
+            Vector3 SWF = ShapePosition + Offset * ShapeSize;
+
+            Offset.X = 1;
+            Offset.Y = 1;
+            Vector3 NEF = ShapePosition + Offset * ShapeSize;
+
+            Offset.Y = -1;
+            Vector3 SEF = ShapePosition + Offset * ShapeSize;
+
+            Offset.X = -1;
+            Offset.Y = 1;
+            Offset.Z = 1;
+            Vector3 NWB = ShapePosition + Offset * ShapeSize;
+
+            Offset.X = 1;
+            Vector3 NEB = ShapePosition + Offset * ShapeSize;
+
+            Offset.X = -1;
+            Offset.Y = -1;
+            Vector3 SWB = ShapePosition + Offset * ShapeSize;
+
+            Offset.X = 1;
+            Vector3 SEB = ShapePosition + Offset * ShapeSize;
+            #endregion
+
+            Vector3 FNormal = new Vector3(0, 0, 1) * ShapeSize;
+            Vector3 BNormal = new Vector3(0, 0, -1) * ShapeSize;
+            Vector3 UNormal = new Vector3(0, 1, 0) * ShapeSize;
+            Vector3 DNormal = new Vector3(0, -1, 0) * ShapeSize;
+            Vector3 LNormal = new Vector3(-1, 0, 0) * ShapeSize;
+            Vector3 RNormal = new Vector3(1, 0, 0) * ShapeSize;
+
+            Vector2 NWtc, SWtc, NEtc, SEtc;
+
+            // Both branches use the same corner names but swap the texture coordinate values,
+            // which mirrors the texture on every face.
+            if (ReverseTex)
+            {
+                NWtc = new Vector2(1, 0);
+                SWtc = new Vector2(0, 0);
+                NEtc = new Vector2(1, 1);
+                SEtc = new Vector2(0, 1);
+            }
+            else
+            {
+                NWtc = new Vector2(0, 0);
+                SWtc = new Vector2(1, 0);
+                NEtc = new Vector2(0, 1);
+                SEtc = new Vector2(1, 1);
+            }
+
+            #region Triangle creation
+            // Each group of three entries is one triangle, and each face is made of two
+            // consecutive triangles. Reordering the entries within a group changes the winding,
+            // which can make the face disappear under back-face culling.
+            ShapeVertices[0] = new VertexPositionNormalTexture(NWF, FNormal, NWtc);
+            ShapeVertices[1] = new VertexPositionNormalTexture(SWF, FNormal, NEtc);
+            ShapeVertices[2] = new VertexPositionNormalTexture(NEF, FNormal, SWtc);
+
+            ShapeVertices[3] = new VertexPositionNormalTexture(SWF, FNormal, NEtc);
+            ShapeVertices[4] = new VertexPositionNormalTexture(SEF, FNormal, SEtc);
+            ShapeVertices[5] = new VertexPositionNormalTexture(NEF, FNormal, SWtc);
+
+            ShapeVertices[6] = new VertexPositionNormalTexture(NWB, BNormal, SWtc);
+            ShapeVertices[7] = new VertexPositionNormalTexture(NEB, BNormal, NWtc);
+            ShapeVertices[8] = new VertexPositionNormalTexture(SWB, BNormal, SEtc);
+
+            ShapeVertices[9] = new VertexPositionNormalTexture(SWB, BNormal, SEtc);
+            ShapeVertices[10] = new VertexPositionNormalTexture(NEB, BNormal, NWtc);
+            ShapeVertices[11] = new VertexPositionNormalTexture(SEB, BNormal, NEtc);
+
+            ShapeVertices[12] = new VertexPositionNormalTexture(NWF, UNormal, NEtc);
+            ShapeVertices[13] = new VertexPositionNormalTexture(NEB, UNormal, SWtc);
+            ShapeVertices[14] = new VertexPositionNormalTexture(NWB, UNormal, NWtc);
+
+            ShapeVertices[15] = new VertexPositionNormalTexture(NWF, UNormal, NEtc);
+            ShapeVertices[16] = new VertexPositionNormalTexture(NEF, UNormal, SEtc);
+            ShapeVertices[17] = new VertexPositionNormalTexture(NEB, UNormal, SWtc);
+
+            ShapeVertices[18] = new VertexPositionNormalTexture(SWF, DNormal, NWtc);
+            ShapeVertices[19] = new VertexPositionNormalTexture(SWB, DNormal, NEtc);
+            ShapeVertices[20] = new VertexPositionNormalTexture(SEB, DNormal, SEtc);
+
+            ShapeVertices[21] = new VertexPositionNormalTexture(SWF, DNormal, NWtc);
+            ShapeVertices[22] = new VertexPositionNormalTexture(SEB, DNormal, SEtc);
+            ShapeVertices[23] = new VertexPositionNormalTexture(SEF, DNormal, SWtc);
+
+            ShapeVertices[24] = new VertexPositionNormalTexture(NWF, LNormal, SWtc);
+            ShapeVertices[25] = new VertexPositionNormalTexture(SWB, LNormal, NEtc);
+            ShapeVertices[26] = new VertexPositionNormalTexture(SWF, LNormal, SEtc);
+
+            ShapeVertices[27] = new VertexPositionNormalTexture(NWB, LNormal, NWtc);
+            ShapeVertices[28] = new VertexPositionNormalTexture(SWB, LNormal, NEtc);
+            ShapeVertices[29] = new VertexPositionNormalTexture(NWF, LNormal, SWtc);
+
+            ShapeVertices[30] = new VertexPositionNormalTexture(NEF, RNormal, NWtc);
+            ShapeVertices[31] = new VertexPositionNormalTexture(SEF, RNormal, NEtc);
+            ShapeVertices[32] = new VertexPositionNormalTexture(SEB, RNormal, SEtc);
+
+            ShapeVertices[33] = new VertexPositionNormalTexture(NEB, RNormal, SWtc);
+            ShapeVertices[34] = new VertexPositionNormalTexture(NEF, RNormal, NWtc);
+            ShapeVertices[35] = new VertexPositionNormalTexture(SEB, RNormal, SEtc);
+            #endregion
+        }
+    }
+}
