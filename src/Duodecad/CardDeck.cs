@@ -14,7 +14,7 @@ namespace Duodecad
     /// Holds every card definition loaded from disk. Lookups hand out clones so the master list is
     /// never changed by play.
     /// </summary>
-    public class CardDeck : Game
+    public class CardDeck
     {
         public List<GameCard> AllCards = new List<GameCard>();
         public List<GameCard> PlayerDeck = new List<GameCard>();
@@ -227,7 +227,7 @@ namespace Duodecad
                 String filepath = "";
                 // Overrides the root-based path set in the field initializer, so files resolve
                 // against the current working directory.
-                CardsPath = "CARD_DATA\\";
+                CardsPath = "CARD_DATA";
 
                 ICollection<string> dirs = Directory.GetFiles(CardsPath);
                 foreach (string dir in dirs)

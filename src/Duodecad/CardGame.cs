@@ -644,7 +644,7 @@ namespace Duodecad
                     WhosTurn = 1;
                     this.nCursorMode = CURSOR_MODES.PLAYER_ONE_HAND;
                     if (!PreserveNetwork)
-                        NetworkHandler.HostGame(Rules, 12);
+                        NetworkHandler.HostGame(Rules, SystemVars.g_MaxCardLevel);
                 }
                 else
                 {
@@ -1295,7 +1295,8 @@ namespace Duodecad
         #endregion
 
         /// <summary>
-        /// Returns to the menu and saves profiles unless saving is suppressed. The second profile
+        /// Returns to the menu, leaving the network session in LIVE mode (so the peer is told), and
+        /// saves profiles unless saving is suppressed. The second profile
         /// is saved only in HOTSEAT_2. The others are a guest, the AI or a temporary network
         /// profile.
         /// </summary>
@@ -1303,6 +1304,8 @@ namespace Duodecad
         {
             CurrentState = CARD_GAME_STATES.NOT_READY;
             SystemVars.g_EngineState = GAME_STATE.STATE_MENU;
+            if (GameMode == GAME_MODES.LIVE && NetworkHandler != null)
+                NetworkHandler.QuitGame();
 
             if (GameplayAudioBGM != null)
                 GameplayAudioBGM.Stop(AudioStopOptions.AsAuthored);
@@ -1843,6 +1846,7 @@ namespace Duodecad
                         SystemVars.g_PlayerOneProfile.StorePlayerCard(CardHandler.GetCardByName(CardPicked));
                         this.LiveChoiceLog[this.TotalLiveChoices] = CardPicked;
                         this.TotalLiveChoices++;
+                        this.NetworkHandler.SendStolenCardInfo(this.TotalLiveChoices, this.LiveChoiceLog);
                         this.NetworkHandler.SetPlayerReady(true);
                         ReadyToEnd = true;
                     }
@@ -1895,7 +1899,7 @@ namespace Duodecad
                         ReadyToEnd = true;
                     }
 
-                    if (Rules.GameRule_TradeOne || Rules.GameRule_TradeDifference)
+                    if (Rules.GameRule_TradeOne || Rules.GameRule_TradeDifference || Rules.GameRule_TradeRandom)
                     {
                         // The losing side waits until the winner's chosen cards arrive before
                         // removing them and marking itself ready.

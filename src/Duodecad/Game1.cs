@@ -82,6 +82,8 @@ namespace Duodecad
             graphics.PreferredBackBufferHeight = 720;
             graphics.IsFullScreen = SystemVars.g_FullScreen;
             graphics.PreferMultiSampling = true;
+            // XNA's multisampling is 4 samples; MonoGame would first ask for 32.
+            graphics.PreparingDeviceSettings += (sender, e) => e.GraphicsDeviceInformation.PresentationParameters.MultiSampleCount = 4;
             graphics.ApplyChanges();
 
         }
@@ -1303,9 +1305,9 @@ namespace Duodecad
                         }
                         break;
                     case GAME_STATE.STATE_GAME:
-                        // DUO_BOOT means a new match was requested; the engine is reset and set up
+                        // NOT_READY means a new match was requested; the engine is reset and set up
                         // this frame and processed from the next.
-                        if (CardEngine.CurrentState == DUOGAME_STATE.DUO_BOOT)
+                        if (CardEngine.CurrentState == CardGame.CARD_GAME_STATES.NOT_READY)
                         {
                             //reset game and init new one
                             CardEngine.ResetGame();
@@ -1396,7 +1398,7 @@ namespace Duodecad
                         }
                         break;
                     case GAME_STATE.STATE_GAME:
-                        if (CardEngine.CurrentState != DUOGAME_STATE.DUO_BOOT)
+                        if (CardEngine.CurrentState != CardGame.CARD_GAME_STATES.NOT_READY)
                         {
                             CardEngine.DrawGameScreen();
                         }

@@ -293,42 +293,42 @@ namespace Duodecad
 
                 if (NewGameRules.GameRule_Brothers)
                 {
-                    GameRuleSettings[SESSION_GAME_RULE_FLAGS] |= (int)GAME_RULE_FLAGS.GameRule_ExtraFlag5;
+                    GameRuleSettings[SESSION_GAME_RULE_FLAGS] |= (int)GAME_RULES_BIT_FLAGS.GameRule_Brothers;
                 }
 
                 if (NewGameRules.GameRule_Bully)
                 {
-                    GameRuleSettings[SESSION_GAME_RULE_FLAGS] |= (int)GAME_RULE_FLAGS.GameRule_ExtraFlag2;
+                    GameRuleSettings[SESSION_GAME_RULE_FLAGS] |= (int)GAME_RULES_BIT_FLAGS.GameRule_Bully;
                 }
 
                 if (NewGameRules.GameRule_Combo)
                 {
-                    GameRuleSettings[SESSION_GAME_RULE_FLAGS] |= (int)GAME_RULE_FLAGS.GameRule_ExtraFlag1;
+                    GameRuleSettings[SESSION_GAME_RULE_FLAGS] |= (int)GAME_RULES_BIT_FLAGS.GameRule_Combo;
                 }
 
                 if (NewGameRules.GameRule_Elemental)
                 {
-                    GameRuleSettings[SESSION_GAME_RULE_FLAGS] |= (int)GAME_RULE_FLAGS.GameRule_ExtraFlag0;
+                    GameRuleSettings[SESSION_GAME_RULE_FLAGS] |= (int)GAME_RULES_BIT_FLAGS.GameRule_Elemental;
                 }
 
                 if (NewGameRules.GameRule_Lucky12)
                 {
-                    GameRuleSettings[SESSION_GAME_RULE_FLAGS] |= (int)GAME_RULE_FLAGS.GameRule_ExtraFlag3;
+                    GameRuleSettings[SESSION_GAME_RULE_FLAGS] |= (int)GAME_RULES_BIT_FLAGS.GameRule_Lucky12;
                 }
 
                 if (NewGameRules.GameRule_Open)
                 {
-                    GameRuleSettings[SESSION_GAME_RULE_FLAGS] |= (int)GAME_RULE_FLAGS.GameRule_ExtraFlag7;
+                    GameRuleSettings[SESSION_GAME_RULE_FLAGS] |= (int)GAME_RULES_BIT_FLAGS.GameRule_Open;
                 }
 
                 if (NewGameRules.GameRule_Plus)
                 {
-                    GameRuleSettings[SESSION_GAME_RULE_FLAGS] |= (int)GAME_RULE_FLAGS.GameRule_ExtraFlag4;
+                    GameRuleSettings[SESSION_GAME_RULE_FLAGS] |= (int)GAME_RULES_BIT_FLAGS.GameRule_Plus;
                 }
 
                 if (NewGameRules.GameRule_Same)
                 {
-                    GameRuleSettings[SESSION_GAME_RULE_FLAGS] |= (int)GAME_RULE_FLAGS.GameRule_ExtraFlag6;
+                    GameRuleSettings[SESSION_GAME_RULE_FLAGS] |= (int)GAME_RULES_BIT_FLAGS.GameRule_Same;
                 }
 
                 GameRuleSettings[SESSION_MAX_LEVEL] = MaxCardLevel;
@@ -397,42 +397,42 @@ namespace Duodecad
                                 case TRADE_RULES_ID.GameRule_TradeRandom: CurrentGame.GameRules.GameRule_TradeRandom = true; break;
                             }
 
-                            if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULE_FLAGS.GameRule_ExtraFlag5) == (int)GAME_RULE_FLAGS.GameRule_ExtraFlag5)
+                            if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULES_BIT_FLAGS.GameRule_Brothers) == (int)GAME_RULES_BIT_FLAGS.GameRule_Brothers)
                             {
                                 CurrentGame.GameRules.GameRule_Brothers = true;
                             }
 
-                            if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULE_FLAGS.GameRule_ExtraFlag2) == (int)GAME_RULE_FLAGS.GameRule_ExtraFlag2)
+                            if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULES_BIT_FLAGS.GameRule_Bully) == (int)GAME_RULES_BIT_FLAGS.GameRule_Bully)
                             {
                                 CurrentGame.GameRules.GameRule_Bully = true;
                             }
 
-                            if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULE_FLAGS.GameRule_ExtraFlag1) == (int)GAME_RULE_FLAGS.GameRule_ExtraFlag1)
+                            if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULES_BIT_FLAGS.GameRule_Combo) == (int)GAME_RULES_BIT_FLAGS.GameRule_Combo)
                             {
                                 CurrentGame.GameRules.GameRule_Combo = true;
                             }
 
-                            if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULE_FLAGS.GameRule_ExtraFlag0) == (int)GAME_RULE_FLAGS.GameRule_ExtraFlag0)
+                            if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULES_BIT_FLAGS.GameRule_Elemental) == (int)GAME_RULES_BIT_FLAGS.GameRule_Elemental)
                             {
                                 CurrentGame.GameRules.GameRule_Elemental = true;
                             }
 
-                            if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULE_FLAGS.GameRule_ExtraFlag3) == (int)GAME_RULE_FLAGS.GameRule_ExtraFlag3)
+                            if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULES_BIT_FLAGS.GameRule_Lucky12) == (int)GAME_RULES_BIT_FLAGS.GameRule_Lucky12)
                             {
                                 CurrentGame.GameRules.GameRule_Lucky12 = true;
                             }
 
-                            if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULE_FLAGS.GameRule_ExtraFlag7) == (int)GAME_RULE_FLAGS.GameRule_ExtraFlag7)
+                            if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULES_BIT_FLAGS.GameRule_Open) == (int)GAME_RULES_BIT_FLAGS.GameRule_Open)
                             {
                                 CurrentGame.GameRules.GameRule_Open = true;
                             }
 
-                            if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULE_FLAGS.GameRule_ExtraFlag4) == (int)GAME_RULE_FLAGS.GameRule_ExtraFlag4)
+                            if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULES_BIT_FLAGS.GameRule_Plus) == (int)GAME_RULES_BIT_FLAGS.GameRule_Plus)
                             {
                                 CurrentGame.GameRules.GameRule_Plus = true;
                             }
 
-                            if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULE_FLAGS.GameRule_ExtraFlag6) == (int)GAME_RULE_FLAGS.GameRule_ExtraFlag6)
+                            if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULES_BIT_FLAGS.GameRule_Same) == (int)GAME_RULES_BIT_FLAGS.GameRule_Same)
                             {
                                 CurrentGame.GameRules.GameRule_Same = true;
                             }
@@ -507,42 +507,42 @@ namespace Duodecad
                                         case TRADE_RULES_ID.GameRule_TradeRandom: SystemVars.g_GameRules.GameRule_TradeRandom = true; break;
                                     }
 
-                                    if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULE_FLAGS.GameRule_ExtraFlag5) == (int)GAME_RULE_FLAGS.GameRule_ExtraFlag5)
+                                    if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULES_BIT_FLAGS.GameRule_Brothers) == (int)GAME_RULES_BIT_FLAGS.GameRule_Brothers)
                                     {
                                         SystemVars.g_GameRules.GameRule_Brothers = true;
                                     }
 
-                                    if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULE_FLAGS.GameRule_ExtraFlag2) == (int)GAME_RULE_FLAGS.GameRule_ExtraFlag2)
+                                    if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULES_BIT_FLAGS.GameRule_Bully) == (int)GAME_RULES_BIT_FLAGS.GameRule_Bully)
                                     {
                                         SystemVars.g_GameRules.GameRule_Bully = true;
                                     }
 
-                                    if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULE_FLAGS.GameRule_ExtraFlag1) == (int)GAME_RULE_FLAGS.GameRule_ExtraFlag1)
+                                    if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULES_BIT_FLAGS.GameRule_Combo) == (int)GAME_RULES_BIT_FLAGS.GameRule_Combo)
                                     {
                                         SystemVars.g_GameRules.GameRule_Combo = true;
                                     }
 
-                                    if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULE_FLAGS.GameRule_ExtraFlag0) == (int)GAME_RULE_FLAGS.GameRule_ExtraFlag0)
+                                    if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULES_BIT_FLAGS.GameRule_Elemental) == (int)GAME_RULES_BIT_FLAGS.GameRule_Elemental)
                                     {
                                         SystemVars.g_GameRules.GameRule_Elemental = true;
                                     }
 
-                                    if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULE_FLAGS.GameRule_ExtraFlag3) == (int)GAME_RULE_FLAGS.GameRule_ExtraFlag3)
+                                    if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULES_BIT_FLAGS.GameRule_Lucky12) == (int)GAME_RULES_BIT_FLAGS.GameRule_Lucky12)
                                     {
                                         SystemVars.g_GameRules.GameRule_Lucky12 = true;
                                     }
 
-                                    if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULE_FLAGS.GameRule_ExtraFlag7) == (int)GAME_RULE_FLAGS.GameRule_ExtraFlag7)
+                                    if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULES_BIT_FLAGS.GameRule_Open) == (int)GAME_RULES_BIT_FLAGS.GameRule_Open)
                                     {
                                         SystemVars.g_GameRules.GameRule_Open = true;
                                     }
 
-                                    if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULE_FLAGS.GameRule_ExtraFlag4) == (int)GAME_RULE_FLAGS.GameRule_ExtraFlag4)
+                                    if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULES_BIT_FLAGS.GameRule_Plus) == (int)GAME_RULES_BIT_FLAGS.GameRule_Plus)
                                     {
                                         SystemVars.g_GameRules.GameRule_Plus = true;
                                     }
 
-                                    if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULE_FLAGS.GameRule_ExtraFlag6) == (int)GAME_RULE_FLAGS.GameRule_ExtraFlag6)
+                                    if ((availableSessions[i].SessionProperties[SESSION_GAME_RULE_FLAGS] & (int)GAME_RULES_BIT_FLAGS.GameRule_Same) == (int)GAME_RULES_BIT_FLAGS.GameRule_Same)
                                     {
                                         SystemVars.g_GameRules.GameRule_Same = true;
                                     }
@@ -937,10 +937,11 @@ namespace Duodecad
                     ReliableMessage = true;
                     EndOfTurn = false;
                 }
-                else if (OldPlayer1BoardX != Player1BoardX 
+                else if ((OldPlayer1BoardX != Player1BoardX 
                     || OldPlayer1BoardY != Player1BoardY 
                     || OldPlayer1SelectedCard != Player1SelectedCard 
                     || OldPlayer1OnBoard != Player1OnBoard)
+                    && Environment.TickCount - LastPacketTime >= ForcedPacketDelay)
                 {
                     DuoPacketWriter.Write((int)PACKET_TYPE.CURSOR_LOCATION);
                     DuoPacketWriter.Write(Player1SelectedCard);
@@ -961,10 +962,6 @@ namespace Duodecad
 
                 if (NeedToSend)
                 {
-                    if (Environment.TickCount - LastPacketTime < ForcedPacketDelay)
-                    {
-                        return;
-                    }
                     LastPacketTime = Environment.TickCount;
 
                     if (ReliableMessage)
@@ -1174,7 +1171,7 @@ namespace Duodecad
                 Player2Name = e.Gamer.Gamertag;
 
                 //Refresh Ready State if we are the host
-                if (SystemVars.g_NetworkMode == NETWORK_TYPES.HOST)
+                if (SystemVars.g_NetworkMode == Duodecad.NETWORK_TYPES.HOST)
                 {
                     DuoNetworkSession.ResetReady();
                 }
@@ -1439,7 +1436,7 @@ namespace Duodecad
         private bool NeedGamesList = false;
         private bool FetchGamesList = false;
 
-        public LOBBY_RETURN_TYPES ProcessNetworkLobby(INPUT_ACTIONS Input)
+        public Duodecad.LOBBY_RETURN_TYPES ProcessNetworkLobby(INPUT_ACTIONS Input)
         {   
 
             if (FetchGamesList)
@@ -1499,14 +1496,14 @@ namespace Duodecad
                 {
                     if (JoinGame(FoundGames[FinalSelectedIndex].Host) == true)
                     {
-                        return LOBBY_RETURN_TYPES.JOIN_GAME;
+                        return Duodecad.LOBBY_RETURN_TYPES.JOIN_GAME;
                     }
                 }
             }
 
             if (Input == INPUT_ACTIONS.ACTION_BUTTON_TWO)
             {
-                return LOBBY_RETURN_TYPES.CANCEL;
+                return Duodecad.LOBBY_RETURN_TYPES.CANCEL;
             }
 
             if (Input == INPUT_ACTIONS.ACTION_BUTTON_THREE)
@@ -1514,7 +1511,7 @@ namespace Duodecad
                 RequestGamesList();
             }
 
-            return LOBBY_RETURN_TYPES.NULL;
+            return Duodecad.LOBBY_RETURN_TYPES.NULL;
         }
 
     }
