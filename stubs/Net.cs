@@ -358,7 +358,7 @@ namespace Microsoft.Xna.Framework.Net
             byte[] reply;
             try
             {
-                connection = Connection.Open(availableSession.Port);
+                connection = Connection.Open(availableSession.Port, 5000);
                 MemoryStream hello = new MemoryStream();
                 BinaryWriter writer = new BinaryWriter(hello);
                 writer.Write(signedIn.Count);
@@ -439,7 +439,7 @@ namespace Microsoft.Xna.Framework.Net
             Connection connection = null;
             try
             {
-                connection = Connection.Open(port);
+                connection = Connection.Open(port, 1000);
                 connection.Send(Probe, new byte[0]);
                 byte kind;
                 byte[] reply = connection.ReadFrame(out kind);
@@ -963,14 +963,16 @@ namespace Microsoft.Xna.Framework.Net
                 stream = client.GetStream();
             }
 
-            public static Connection Open(int port)
+            public static Connection Open(int port, int replyTimeout)
             {
                 TcpClient client = new TcpClient(AddressFamily.InterNetwork);
                 try
                 {
                     if (!client.ConnectAsync(IPAddress.Loopback, port).Wait(2000))
                         throw new TimeoutException();
-                    return new Connection(client);
+                    Connection connection = new Connection(client);
+                    client.ReceiveTimeout = replyTimeout;
+                    return connection;
                 }
                 catch
                 {

@@ -1057,14 +1057,14 @@ namespace Duodecad
                     SystemVars.g_PlayerTwoProfile.GamesTillLevel10Prize = 50;
                 }
             }
-            // ReselectDevice alone enters this block, so if no device was ever chosen,
-            // g_StorageDevice can be null when IsConnected is read.
+            // ReselectDevice alone enters this block, before any device may exist, so it is tested
+            // before IsConnected is read.
             if (((SystemVars.g_PlayerOneProfile != null) && (SystemVars.g_StorageDevice != null)) ||
                 (ReselectDevice == true))
             {
                 // A pulled device or a Back request restarts the selector; BrandNewDevice marks
                 // that the profile must be reloaded from whatever device is chosen next.
-                if ((!SystemVars.g_StorageDevice.IsConnected) || (ReselectDevice == true))
+                if ((ReselectDevice == true) || (!SystemVars.g_StorageDevice.IsConnected))
                 {
                     NeedStorageDevice = true;
                     GetStorageDevice();
@@ -1087,7 +1087,7 @@ namespace Duodecad
             if (((SystemVars.g_PlayerTwoProfile != null) && (SystemVars.g_StorageDevice2 != null)) ||
                 (ReselectDevice2 == true))
             {
-                if ((!SystemVars.g_StorageDevice2.IsConnected) || (ReselectDevice2 == true))
+                if ((ReselectDevice2 == true) || (!SystemVars.g_StorageDevice2.IsConnected))
                 {
                     NeedStorageDevice2 = true;
                     GetStorageDevice2();

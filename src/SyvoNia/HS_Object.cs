@@ -127,6 +127,12 @@ namespace SyvoNia
             BlendOverrideSettings.DepthBufferWriteEnable = DepthBufferWriteEnable;
             BlendOverrideSettings.DestinationBlend = DestinationBlend;
             BlendOverrideSettings.SourceBlend = SourceBlend;
+            OverrideBlendState = !AlphaBlendEnable ? BlendState.Opaque : new BlendState
+            {
+                ColorSourceBlend = SourceBlend, AlphaSourceBlend = SourceBlend,
+                ColorDestinationBlend = DestinationBlend, AlphaDestinationBlend = DestinationBlend,
+                ColorBlendFunction = BlendFunc, AlphaBlendFunction = BlendFunc
+            };
 
             OverrideBlend = true;
         }
@@ -583,6 +589,8 @@ namespace SyvoNia
                 if (OverrideBlend)
                 {
                         GenericEffect.GraphicsDevice.BlendState = OverrideBlendState;
+                        GenericEffect.GraphicsDevice.DepthStencilState =
+                            BlendOverrideSettings.DepthBufferWriteEnable ? DepthStencilState.Default : DepthStencilState.DepthRead;
                     
                 }
                 else
@@ -648,6 +656,7 @@ namespace SyvoNia
                 if (OverrideBlend)
                 {
                     GenericEffect.GraphicsDevice.BlendState = DefaultBlendState;
+                    GenericEffect.GraphicsDevice.DepthStencilState = DepthStencilState.Default;
                 }
             }
         }
