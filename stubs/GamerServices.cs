@@ -21,7 +21,7 @@ namespace Microsoft.Xna.Framework.GamerServices
 
     public class Gamer
     {
-        static readonly SignedInGamerCollection signedInGamers = new SignedInGamerCollection();
+        static SignedInGamerCollection signedInGamers = new SignedInGamerCollection();
 
         public string Gamertag { get; protected set; }
 

@@ -60,8 +60,8 @@ namespace Duodecad
                         // them even when no action is returned.
                         if (!GamePadInput.BtnLeft && !GamePadInput.BtnRight &&
                             !GamePadInput.BtnUp && !GamePadInput.BtnDown &&
-                            AnalogLeftY != 0.0f && AnalogLeftX != 0.0f && 
-                            AnalogRightX != 0.0f && AnalogRightY != 0.0f &&
+                            AnalogLeftY == 0.0f && AnalogLeftX == 0.0f && 
+                            AnalogRightX == 0.0f && AnalogRightY == 0.0f &&
                             !GamePadInput.BtnButtonOne &&
                             !GamePadInput.BtnButtonTwo &&
                             !GamePadInput.BtnButtonThree &&

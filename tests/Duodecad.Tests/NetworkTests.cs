@@ -47,8 +47,23 @@ namespace Duodecad.Tests
             {
                 if (SignedInGamer.SignedInGamers[PlayerIndex.One] == null)
                     Guide.ShowSignIn(1, false);
-                typeof(Gamer).GetProperty("Gamertag").SetValue(SignedInGamer.SignedInGamers[PlayerIndex.One], Gamertag);
+                if (originalGamertag == null)
+                    originalGamertag = SignedInGamer.SignedInGamers[PlayerIndex.One].Gamertag;
+                Rename(Gamertag);
             }
+        }
+
+        static string originalGamertag;
+
+        static void Rename(string gamertag)
+        {
+            typeof(Gamer).GetProperty("Gamertag").SetValue(SignedInGamer.SignedInGamers[PlayerIndex.One], gamertag);
+        }
+
+        static void RestoreGamertag()
+        {
+            if (originalGamertag != null)
+                Rename(originalGamertag);
         }
 
         /// <summary>A port of this test's own, through the replacement's setting.</summary>
@@ -253,6 +268,7 @@ namespace Duodecad.Tests
             {
                 host.Do(n => n.QuitGame());
                 joiner.Do(n => n.QuitGame());
+                RestoreGamertag();
             }
         }
 
@@ -301,6 +317,7 @@ namespace Duodecad.Tests
             {
                 host.Dispose();
                 joiner.Dispose();
+                RestoreGamertag();
             }
         }
 
@@ -355,6 +372,7 @@ namespace Duodecad.Tests
                 host.Dispose();
                 joiner.Dispose();
                 if (other != null) other.Dispose();
+                RestoreGamertag();
             }
         }
     }

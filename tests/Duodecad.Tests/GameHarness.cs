@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Duodecad;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+// The game keeps its state in statics, so tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Duodecad.Tests
+{
+    /// <summary>
+    /// Runs Game1 in this process (under Xvfb) frame by frame, and presses keys the way a player
+    /// does: they reach MonoGame's keyboard state, which the pad stand-in reads. Each harness starts
+    /// from fresh statics, as a new start of the program does.
+    /// </summary>
+    sealed class GameHarness : IDisposable
+    {
+        /// <summary>The keys held down, as the game's window reports them.</summary>
+        static List<Keys> PressedKeys
+        {
+            get { return (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); }
+        }
+
+        public readonly Game1 Game;
+        public readonly string Storage;
+
+        public GameHarness(string storage = null, string gamertag = "Tester")
+        {
+            Storage = storage ?? Path.Combine(Path.GetTempPath(), "duodecad-" + Guid.NewGuid());
+            Environment.SetEnvironmentVariable("DUODECAD_STORAGE", Storage);
+            Environment.SetEnvironmentVariable("DUODECAD_GAMERTAG1", gamertag);
+            Directory.SetCurrentDirectory(AppContext.BaseDirectory);
+            ResetStatics();
+            Game = new Game1();
+            Game.InactiveSleepTime = TimeSpan.Zero;
+            Game.RunOneFrame();
+        }
+
+        static unsafe void ResetStatics()
+        {
+            foreach (Type type in typeof(Game1).Assembly.GetTypes())
+            {
+                if (type.IsGenericTypeDefinition) continue;
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (!field.IsLiteral && !field.IsInitOnly)
+                        field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                }
+                // Reflection runs a type initializer once only; its compiled body runs again.
+                if (type.TypeInitializer != null)
+                    ((delegate*<void>)type.TypeInitializer.MethodHandle.GetFunctionPointer())();
+            }
+        }
+
+        static readonly MethodInfo runQueuedGraphicsWork = typeof(Microsoft.Xna.Framework.Game).Assembly
+            .GetType("Microsoft.Xna.Framework.Threading").GetMethod("Run", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static);
+
+        /// <summary>One turn of the platform's run loop: a frame, then the graphics work that the
+        /// game's loading thread hands to the game thread.</summary>
+        void Frame()
+        {
+            Game.Tick();
+            runQueuedGraphicsWork.Invoke(null, null);
+        }
+
+        public void Frames(int count)
+        {
+            for (int i = 0; i < count; i++) Frame();
+        }
+
+        /// <summary>Steps frames until the condition holds; fails after maxFrames.</summary>
+        public void WaitFor(Func<bool> condition, string what, int maxFrames = 1800)
+        {
+            for (int i = 0; i < maxFrames; i++)
+            {
+                if (condition()) return;
+                Frame();
+            }
+            Assert.Fail("Timed out waiting for " + what + " (engine " + SystemVars.g_EngineState + ", menu "
+                + SystemVars.g_ActiveMenu + ", dialog \"" + (SystemVars.g_BlockingDialogShow ? SystemVars.g_DialogText : "") + "\")");
+        }
+
+        /// <summary>Holds a key for one frame (a held direction repeats), then lets the game settle.</summary>
+        public void Press(Keys key, int settleFrames = 15)
+        {
+            PressedKeys.Add(key);
+            Frames(1);
+            PressedKeys.Remove(key);
+            Frames(settleFrames);
+        }
+
+        /// <summary>Moves the menu cursor down to the entry, as a player watching it does, and selects it.</summary>
+        public void Choose(int entry)
+        {
+            FieldInfo cursor = typeof(Menu).GetField("MenuCursorPos", BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Static);
+            for (int i = 0; i < 40 && (int)cursor.GetValue(null) != entry; i++)
+                Press(Keys.Down);
+            Assert.Equal(entry, (int)cursor.GetValue(null));
+            Press(Keys.Enter, 60);
+        }
+
+        /// <summary>Splash, loading, A claims pad One, sign-in, the first-start dialogs, the main menu.</summary>
+        public void StartToMainMenu()
+        {
+            WaitFor(() => Field<bool>("DisplayingSplash") == false || SystemVars.g_PlayerOneIndexValid, "the splash to end", 600);
+            WaitFor(() => Field<bool>("Loading") == false && Field<bool>("StartLoad") == false, "loading");
+            Frames(30);
+            Press(Keys.Enter, 60);
+            WaitFor(() => SystemVars.g_PlayerOneProfile != null, "player one's profile");
+            for (int i = 0; i < 5 && (SystemVars.g_BlockingDialogShow || SystemVars.g_PlayerOneProfile.NeedGraphicsSet); i++)
+            {
+                Frames(30);
+                Press(Keys.Space, 30);
+            }
+            Assert.False(SystemVars.g_BlockingDialogShow);
+            Assert.Equal(Menu.MENU_SCREENS.MENU_MAIN, SystemVars.g_ActiveMenu);
+        }
+
+        /// <summary>The game has called Exit, which ends the platform's run loop.</summary>
+        public bool Exiting
+        {
+            get
+            {
+                object platform = typeof(Microsoft.Xna.Framework.Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
+                return (int)platform.GetType().GetField("_isExiting", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(platform) > 0;
+            }
+        }
+
+        public T Field<T>(string name)
+        {
+            return (T)typeof(Game1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
+        }
+
+        public void Dispose()
+        {
+            PressedKeys.Clear();
+            Game.Dispose();
+            // Disposing a game shuts the sound system down but leaves it marked as started, so the
+            // next game of this process would find it broken: mark it not started.
+            FieldInfo soundState = typeof(Microsoft.Xna.Framework.Audio.SoundEffect).GetField("_systemState", BindingFlags.NonPublic | BindingFlags.Static);
+            soundState.SetValue(null, Enum.ToObject(soundState.FieldType, 0));
+        }
+    }
+}

@@ -1,0 +1,50 @@
+using System.IO;
+using Duodecad;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace Duodecad.Tests
+{
+    public class StartupTests
+    {
+        [Fact]
+        public void FirstStartReachesTheMainMenuWithANewSavedProfile()
+        {
+            using (GameHarness game = new GameHarness())
+            {
+                game.StartToMainMenu();
+
+                Assert.Equal("Tester", SystemVars.g_PlayerOneProfile.GetGamerTag());
+                Assert.Equal(7, SystemVars.g_PlayerOneProfile.TotalOwnedCards());
+                Assert.True(File.Exists(Path.Combine(game.Storage, "Duodecad", "Tester")));
+                Assert.True(new FileInfo(Path.Combine(game.Storage, "Duodecad", "Testercdeck.bin")).Length >= 8);
+            }
+        }
+
+        [Fact]
+        public void SecondStartLoadsTheProfileAndQuitSavesIt()
+        {
+            string storage;
+            int cards;
+            using (GameHarness first = new GameHarness())
+            {
+                first.StartToMainMenu();
+                storage = first.Storage;
+                cards = SystemVars.g_PlayerOneProfile.TotalOwnedCards();
+            }
+            using (GameHarness second = new GameHarness(storage))
+            {
+                second.StartToMainMenu();
+                Assert.Equal(cards, SystemVars.g_PlayerOneProfile.TotalOwnedCards());
+                Assert.False(SystemVars.g_PlayerOneProfile.FirstRun);
+
+                second.Choose(6);
+                Assert.Equal(Menu.MENU_SCREENS.MENU_QUIT, SystemVars.g_ActiveMenu);
+                File.Delete(Path.Combine(storage, "Duodecad", "Tester"));
+                second.Choose(1);
+                second.WaitFor(() => second.Exiting, "the game to exit", 600);
+                Assert.True(File.Exists(Path.Combine(storage, "Duodecad", "Tester")));
+            }
+        }
+    }
+}
