@@ -102,11 +102,17 @@ namespace Duodecad.Tests
             Press(Keys.Enter, 60);
         }
 
+        /// <summary>The splash plays out and the loading thread finishes.</summary>
+        public void WaitForLoading()
+        {
+            WaitFor(() => Field<bool>("DisplayingSplash") == false, "the splash to end", 600);
+            WaitFor(() => Field<bool>("Loading") == false && Field<bool>("StartLoad") == false, "loading");
+        }
+
         /// <summary>Splash, loading, A claims pad One, sign-in, the first-start dialogs, the main menu.</summary>
         public void StartToMainMenu()
         {
-            WaitFor(() => Field<bool>("DisplayingSplash") == false || SystemVars.g_PlayerOneIndexValid, "the splash to end", 600);
-            WaitFor(() => Field<bool>("Loading") == false && Field<bool>("StartLoad") == false, "loading");
+            WaitForLoading();
             Frames(30);
             Press(Keys.Enter, 60);
             WaitFor(() => SystemVars.g_PlayerOneProfile != null, "player one's profile");
