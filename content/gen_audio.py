@@ -15,6 +15,7 @@ The layouts follow MonoGame 3.8's readers (AudioEngine, SoundBank, XactSound, Xa
 SoundEffectReader)."""
 import os
 import struct
+from xnb import xnb
 
 RATE = 22050
 SFX = b"\0\0" * (RATE // 10)    # 0.1 s, mono, 16-bit
@@ -104,15 +105,11 @@ def _wave_bank(bank):
 
 
 def _sound_effect_xnb(pcm):
-    def string(s):
-        return bytes([len(s)]) + s.encode()
     samples = len(pcm) // 2
-    body = (b"\x01" + string("Microsoft.Xna.Framework.Content.SoundEffectReader") + struct.pack("<i", 0)
-            + b"\x00" + b"\x01"
+    return xnb(["Microsoft.Xna.Framework.Content.SoundEffectReader"], b"\x01"
             + struct.pack("<i", 18) + struct.pack("<HHIIHHH", 1, 1, RATE, RATE * 2, 2, 16, 0)
             + struct.pack("<i", len(pcm)) + pcm
             + struct.pack("<iii", 0, samples, samples * 1000 // RATE))
-    return b"XNBd" + bytes([5, 0]) + struct.pack("<I", 10 + len(body)) + body
 
 
 def write(out_dir):

@@ -9,6 +9,7 @@ and edge values that make plain captures, Same, Plus and Lucky 12 happen. Each c
 DATA_2D/CARDS/<name> (see content/Content.mgcb); the texture's name equals the card's name."""
 import os
 import struct
+from xnb import sstr
 
 # CARD_ELEMENTS
 NONE, FIRE, WATER, EARTH, WIND, SHADOW, HOLY = range(7)
@@ -40,23 +41,13 @@ CARDS = [
 ]
 
 
-def _string(s):
-    data = s.encode("utf-8")
-    n, out = len(data), bytearray()
-    while n >= 0x80:
-        out.append((n & 0x7F) | 0x80)
-        n >>= 7
-    out.append(n)
-    return bytes(out) + data
-
-
 def write(out_dir):
     folder = os.path.join(out_dir, "CARD_DATA")
     os.makedirs(folder, exist_ok=True)
     for name, border, element, north, east, south, west in CARDS:
-        data = (struct.pack("<i", 2) + _string(name) + _string(name + ".png")
-                + struct.pack("<i", element) + _string("Card" + border)
-                + struct.pack("<4i", north, east, south, west) + _string("Placeholder"))
+        data = (struct.pack("<i", 2) + sstr(name) + sstr(name + ".png")
+                + struct.pack("<i", element) + sstr("Card" + border)
+                + struct.pack("<4i", north, east, south, west) + sstr("Placeholder"))
         with open(os.path.join(folder, name + ".crd"), "wb") as f:
             f.write(data)
 

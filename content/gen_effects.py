@@ -5,6 +5,7 @@ constant buffers, GLSL shaders (sources in effects/), parameters and techniques,
 Microsoft.Xna.Framework.Graphics.Effect reads them. Each constant buffer is a GLSL
 `uniform vec4 <name>[n]`; this script prepends that declaration and a #define per parameter."""
 import os, struct, zlib
+from xnb import s7, sstr, xnb
 
 HERE = os.path.join(os.path.dirname(os.path.abspath(__file__)), "effects")
 
@@ -94,15 +95,6 @@ EFFECTS = {
 EFFECTS["GaussianBlur"]["params"][0]["elements"][0]["data"] = [1.0]  # centre tap until set
 
 
-def s7(n):  # 7-bit encoded int, as BinaryReader.Read7BitEncodedInt
-    out = b""
-    while n >= 0x80:
-        out += bytes([(n & 0x7F) | 0x80]); n >>= 7
-    return out + bytes([n])
-
-def sstr(s):
-    b = s.encode("utf-8"); return s7(len(b)) + b
-
 def i32(n): return struct.pack("<i", n)
 def u8(n): return struct.pack("<B", n)
 
@@ -166,17 +158,13 @@ def mgfx(spec):
     key = zlib.crc32(body) - (1 << 31)
     return b"MGFX" + u8(10) + u8(0) + i32(key) + body + b"MGFX"
 
-def xnb(reader, payload):
-    data = s7(1) + sstr(reader) + i32(0) + s7(0) + s7(1) + payload
-    return b"XNBd" + u8(5) + u8(0) + i32(10 + len(data)) + data
-
 def write(out_dir):
     folder = os.path.join(out_dir, "Content", "EFFECTS")
     os.makedirs(folder, exist_ok=True)
     for name, spec in EFFECTS.items():
         code = mgfx(spec)
         with open(os.path.join(folder, name + ".xnb"), "wb") as f:
-            f.write(xnb("Microsoft.Xna.Framework.Content.EffectReader", i32(len(code)) + code))
+            f.write(xnb(["Microsoft.Xna.Framework.Content.EffectReader"], s7(1) + i32(len(code)) + code))
 
 
 if __name__ == "__main__":

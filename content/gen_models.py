@@ -6,6 +6,7 @@ buffer (position, normal, texture coordinate) and one 16-bit index buffer.
 Model space: Y up. The game turns cards and board 90 degrees about X, so model +Y faces the
 camera and model -Z is screen-up; a card is 2.4 x 3.4 units, a board cell 2.5 x 3.5."""
 import math, os, struct
+from xnb import s7, sstr, xnb
 
 CARD_MODELS = ["CardIron", "CardBronze", "CardSilver", "CardGold", "CardPlatinum", "CardAmethyst",
                "CardEmerald", "CardSapphire", "CardRuby", "CardDiamond", "CardNature", "CardMankind"]
@@ -131,15 +132,6 @@ READERS = ["Microsoft.Xna.Framework.Content.ModelReader", "Microsoft.Xna.Framewo
            "Microsoft.Xna.Framework.Content.BasicEffectReader"]
 MODEL, STRING, VDECL, VBUF, IBUF, BASICFX = range(1, 7)  # 1-based type reader indices
 
-def s7(n):
-    out = b""
-    while n >= 0x80:
-        out += bytes([(n & 0x7F) | 0x80]); n >>= 7
-    return out + bytes([n])
-
-def sstr(s):
-    b = s.encode("utf-8"); return s7(len(b)) + b
-
 def f32(*v): return struct.pack("<%df" % len(v), *v)
 def i32(*v): return struct.pack("<%di" % len(v), *v)
 
@@ -168,10 +160,8 @@ def model_xnb(meshes):
     shared += s7(IBUF) + b"\x01" + i32(len(idata)) + idata
     for m in meshes:  # no texture; diffuse, emissive, specular colour, power, alpha, no vertex colour
         shared += s7(BASICFX) + sstr("") + f32(*m.color) + f32(0, 0, 0) + f32(0.2, 0.2, 0.2) + f32(16, 1) + b"\0"
-    data = s7(len(READERS)) + b"".join(sstr(r) + i32(0) for r in READERS)
-    data += s7(2 + len(meshes)) + s7(MODEL) + out + shared
     assert vbase < 65536
-    return b"XNBd" + bytes([5, 0]) + i32(10 + len(data)) + data
+    return xnb(READERS, s7(MODEL) + out + shared, shared=2 + len(meshes))
 
 def write(out_dir):
     folder = os.path.join(out_dir, "Content", "DATA_3D")
