@@ -555,8 +555,7 @@ namespace Duodecad
                         {
                             if (GameMode != GAME_MODES.LIVE || (GameMode == GAME_MODES.LIVE && SystemVars.g_NetworkMode == NETWORK_TYPES.HOST))
                             {
-                                // Next(1,6) yields element values 1 to 5 only.
-                                GameBoard[xloop, (BOARD_HEIGHT - 1) - yloop].CellElement = (CARD_ELEMENTS)SystemVars.g_RandomGenerator.Next(1, 6);
+                                GameBoard[xloop, (BOARD_HEIGHT - 1) - yloop].CellElement = (CARD_ELEMENTS)SystemVars.g_RandomGenerator.Next(1, 7);
                                 GameBoard[xloop, (BOARD_HEIGHT - 1) - yloop].ElementQuad = new HS_Object3D(Game1.graphics.GraphicsDevice, Game1.ContentMgr);
                                 GameBoard[xloop, (BOARD_HEIGHT - 1) - yloop].ElementQuad.MakeQuad(1.0f, 1.5f);
                                 GameBoard[xloop, (BOARD_HEIGHT - 1) - yloop].ElementQuad.fScale = 1.3f;
@@ -1367,6 +1366,7 @@ namespace Duodecad
                         if (Player1Score > Player2Score)
                         {
                             SystemVars.g_PlayerOneProfile.StorePlayerCard(CardHandler.GetCardByName(CardPicked));
+                            SystemVars.g_PlayerTwoProfile.RemovePlayerCard(CardPicked);
                         }
                         else
                         {
@@ -1413,6 +1413,7 @@ namespace Duodecad
                     for (int loop = 0; loop < PlayerTwoDeck.Length; loop++)
                     {
                         SystemVars.g_PlayerOneProfile.StorePlayerCard(CardHandler.GetCardByName(PlayerTwoDeck[loop].CardName));
+                        SystemVars.g_PlayerTwoProfile.RemovePlayerCard(PlayerTwoDeck[loop].CardName);
                         CardStrings.Add(PlayerTwoDeck[loop].CardName);
                         CanEndGame = true;
                     }
@@ -1426,6 +1427,7 @@ namespace Duodecad
                             if (GameBoard[x, y].OriginalOwner == 2)
                             {
                                 SystemVars.g_PlayerOneProfile.StorePlayerCard(CardHandler.GetCardByName(PlayerTwoDeck[GameBoard[x, y].CardID].CardName));
+                                SystemVars.g_PlayerTwoProfile.RemovePlayerCard(PlayerTwoDeck[GameBoard[x, y].CardID].CardName);
                                 CardStrings.Add(PlayerTwoDeck[GameBoard[x, y].CardID].CardName);
                             }
                         }
@@ -1434,9 +1436,9 @@ namespace Duodecad
                 }
                 if (Rules.GameRule_TradeRandom && CanEndGame == false)
                 {
-                    // Next(0,5) returns 0 to 4, so the sixth hand card is never drawn.
-                    String CardPicked = PlayerTwoDeck[SystemVars.g_RandomGenerator.Next(0, 5)].CardName;
+                    String CardPicked = PlayerTwoDeck[SystemVars.g_RandomGenerator.Next(0, 6)].CardName;
                     SystemVars.g_PlayerOneProfile.StorePlayerCard(CardHandler.GetCardByName(CardPicked));
+                    SystemVars.g_PlayerTwoProfile.RemovePlayerCard(CardPicked);
                     CardStrings.Add(CardPicked);
                     CanEndGame = true;
                 }
@@ -1489,7 +1491,7 @@ namespace Duodecad
                 }
                 if (Rules.GameRule_TradeRandom && CanEndGame == false)
                 {
-                    String CardPicked = PlayerOneDeck[SystemVars.g_RandomGenerator.Next(0, 5)].CardName;
+                    String CardPicked = PlayerOneDeck[SystemVars.g_RandomGenerator.Next(0, 6)].CardName;
                     SystemVars.g_PlayerOneProfile.RemovePlayerCard(CardPicked);
                     if (GameMode == GAME_MODES.HOTSEAT_2)
                         SystemVars.g_PlayerTwoProfile.StorePlayerCard(CardHandler.GetCardByName(CardPicked));
@@ -1573,7 +1575,7 @@ namespace Duodecad
                 }
                 if (Rules.GameRule_TradeRandom && CanEndGame == false)
                 {
-                    String CardPicked = PlayerTwoDeck[SystemVars.g_RandomGenerator.Next(0, 5)].CardName;
+                    String CardPicked = PlayerTwoDeck[SystemVars.g_RandomGenerator.Next(0, 6)].CardName;
                     SystemVars.g_PlayerOneProfile.StorePlayerCard(CardHandler.GetCardByName(CardPicked));
                     CardStrings.Add(CardPicked);
                     CanEndGame = true;
@@ -1634,7 +1636,7 @@ namespace Duodecad
                             {
                                 while (ChoiceIndex != TotalAiChoices)
                                 {
-                                    int CardID = SystemVars.g_RandomGenerator.Next(0, 5);
+                                    int CardID = SystemVars.g_RandomGenerator.Next(0, 6);
                                     Boolean AlreadyChosen = true;
                                     for (int indx = 0; indx < TotalAiChoices; indx++)
                                     {
@@ -1700,7 +1702,7 @@ namespace Duodecad
                     }
                     if (Rules.GameRule_TradeRandom && CanEndGame == false)
                     {
-                        String CardPicked = PlayerOneDeck[SystemVars.g_RandomGenerator.Next(0, 5)].CardName;
+                        String CardPicked = PlayerOneDeck[SystemVars.g_RandomGenerator.Next(0, 6)].CardName;
                         SystemVars.g_PlayerOneProfile.RemovePlayerCard(CardPicked);
                         CardStrings.Add(CardPicked);
                         CanEndGame = true;
@@ -1842,7 +1844,7 @@ namespace Duodecad
 
                     if (Rules.GameRule_TradeRandom)
                     {
-                        String CardPicked = PlayerTwoDeck[SystemVars.g_RandomGenerator.Next(0, 5)].CardName;
+                        String CardPicked = PlayerTwoDeck[SystemVars.g_RandomGenerator.Next(0, 6)].CardName;
                         SystemVars.g_PlayerOneProfile.StorePlayerCard(CardHandler.GetCardByName(CardPicked));
                         this.LiveChoiceLog[this.TotalLiveChoices] = CardPicked;
                         this.TotalLiveChoices++;
@@ -2328,10 +2330,9 @@ namespace Duodecad
                 {
                     if (GameMode == GAME_MODES.VERSUS_AI)
                     {
-                        QuitGame();
-                        // QuitGame does not change GameMode, so this repeats the earlier check.
-                        if (GameMode == GAME_MODES.VERSUS_AI && penalty >= 0)
+                        if (penalty >= 0)
                             SystemVars.g_PlayerOneProfile.RemoveCurrency((int)penalty);
+                        QuitGame();
                         return;
                     }
                 }
@@ -2419,7 +2420,7 @@ namespace Duodecad
                 return;
             }
             // End of match waits for any capture camera event to finish. Currency is multiplied by
-            // the win or lose factors. In a draw both profiles are credited here and again below.
+            // the win or lose factors; a draw counts as a loss for both.
             if (BoardFull() && !CameraEvent)
             {
                 GameplayAudioBGM.Stop(AudioStopOptions.Immediate);
@@ -2437,33 +2438,28 @@ namespace Duodecad
                 else if (Player1Score != Player2Score)
                 {
                     RoundCurrencyP1 = RoundCurrencyP1 * Currency.LoseMultiplier;
-                    RoundCurrencyP2 = RoundCurrencyP2 * Currency.LoseMultiplier;
+                    RoundCurrencyP2 = RoundCurrencyP2 * Currency.WinMultiplier;
 
                     if (GameMode == GAME_MODES.HOTSEAT_2)
                         ChooseWinningsDialog.Init(CardHandler, PlayerTwoInput, 2);
                     else if (GameMode == GAME_MODES.HOTSEAT)
                         ChooseWinningsDialog.Init(CardHandler, PlayerOneInput, 2);
 
-                    if (SystemVars.g_PlayerTwoProfile != null)
+                    if (SystemVars.g_PlayerTwoProfile != null && GameMode != GAME_MODES.VERSUS_AI && GameMode != GAME_MODES.HOTSEAT)
                         SystemVars.g_PlayerTwoProfile.PlayerWonGame();
                 }
                 else
                 {
                     SystemVars.g_PlayerOneProfile.PlayerDrewGame();
                     RoundCurrencyP1 = RoundCurrencyP1 * Currency.LoseMultiplier;
-                    RoundCurrencyP2 = RoundCurrencyP2 * Currency.WinMultiplier;
-
-                    SystemVars.g_PlayerOneProfile.AddCurrency(RoundCurrencyP1);
-                    if (SystemVars.g_PlayerTwoProfile != null)
-                        SystemVars.g_PlayerTwoProfile.AddCurrency(RoundCurrencyP2);
+                    RoundCurrencyP2 = RoundCurrencyP2 * Currency.LoseMultiplier;
                 }
-                // Prize choices always list player 2's deck, including when player 2 won in
-                // hotseat.
+                // Prize choices list the loser's deck.
                 if (Rules.GameRule_TradeOne || Rules.GameRule_TradeDifference)
                 {
                     for (int loop = 0; loop < PlayerTwoDeck.Length; loop++)
                     {
-                        ChooseWinningsDialog.AddPrize(PlayerTwoDeck[loop].CardName);
+                        ChooseWinningsDialog.AddPrize((Player1Score >= Player2Score ? PlayerTwoDeck : PlayerOneDeck)[loop].CardName);
                     }
                 }
 
@@ -2492,7 +2488,7 @@ namespace Duodecad
 
                 if (SystemVars.g_PlayerOneProfile != null)
                     SystemVars.g_PlayerOneProfile.AddCurrency(RoundCurrencyP1);
-                if (SystemVars.g_PlayerTwoProfile != null)
+                if (SystemVars.g_PlayerTwoProfile != null && GameMode != GAME_MODES.VERSUS_AI && GameMode != GAME_MODES.HOTSEAT)
                 {
                     SystemVars.g_PlayerTwoProfile.AddCurrency(RoundCurrencyP2);
                 }
@@ -3117,10 +3113,7 @@ namespace Duodecad
                                         this.GameBoard[x, y].Bully = true;
                                         BullyAlert = true;
                                     }
-                                    // Returning here ends the whole scan once one bully is found.
-                                    // The remaining cells keep their earlier flags, and no
-                                    // "Bully!" or "Brothers!" message is sent for this pass.
-                                    return;
+                                    break;
                                 }
                                 else
                                 {
@@ -3598,14 +3591,14 @@ namespace Duodecad
                     Currency.GivePlayerCurrency(SystemVars.g_PlayerOneProfile, PointsIncrement);
                     this.RoundCurrencyP1 += PointsIncrement;
                 }
-                else if(SystemVars.g_PlayerTwoProfile != null)
+                else if(SystemVars.g_PlayerTwoProfile != null && GameMode != GAME_MODES.VERSUS_AI && GameMode != GAME_MODES.HOTSEAT)
                 {
                     Currency.GivePlayerCurrency(SystemVars.g_PlayerTwoProfile, PointsIncrement);
                     this.RoundCurrencyP2 += PointsIncrement;
                 }
 
                 // The bonus banner is shown only for local human players: player 1, or player 2 in
-                // HOTSEAT_2. Currency is still credited to a player 2 profile in the other modes.
+                // HOTSEAT_2.
                 if (RootPlayer == 2 && GameMode == GAME_MODES.HOTSEAT_2)
                 {
                     BonusMessage = LocalLanguage.Bonus + " +" + PointsIncrement.ToString() + " TC";
