@@ -248,8 +248,8 @@ namespace Duodecad
             return score;
         }
         /// <summary>
-        /// Counts neighbours that are occupied, not originally owned by this AI, and have a lower
-        /// facing edge than the placed card; equal values do not count.
+        /// Counts neighbours that are occupied, not owned by this AI, and have a lower facing edge
+        /// than the placed card; equal values do not count.
         /// </summary>
         public int DoesMoveCapture(int CardID, int x, int y)
         {
@@ -263,12 +263,12 @@ namespace Duodecad
             //check cell on the left
             if (x > 0)
             {
-                // CardID -1 marks an empty cell; the board's CardID is used as an index into
-                // EnemyDeck, so it must be in 0..5 for enemy cells.
-                if (BoardState[x - 1, y].OriginalOwner != AiPlayerNumber && BoardState[x - 1, y].CardID != -1)
+                // CardID -1 marks an empty cell; the board's CardID indexes the deck of the
+                // player who placed the card.
+                if (BoardState[x - 1, y].Owner != AiPlayerNumber && BoardState[x - 1, y].CardID != -1)
                 {
                     //get enemy card
-                    EnemyCard = EnemyDeck[BoardState[x - 1, y].CardID];
+                    EnemyCard = (BoardState[x - 1, y].OriginalOwner == AiPlayerNumber ? AiDeck : EnemyDeck)[BoardState[x - 1, y].CardID];
                     if (EnemyCard != null)
                     {
                         //check west value
@@ -283,10 +283,10 @@ namespace Duodecad
             //check cell on the right
             if (x < 3)
             {
-                if (BoardState[x + 1, y].OriginalOwner != AiPlayerNumber && BoardState[x + 1, y].CardID != -1)
+                if (BoardState[x + 1, y].Owner != AiPlayerNumber && BoardState[x + 1, y].CardID != -1)
                 {
                     //get enemy card
-                    EnemyCard = EnemyDeck[BoardState[x + 1, y].CardID];
+                    EnemyCard = (BoardState[x + 1, y].OriginalOwner == AiPlayerNumber ? AiDeck : EnemyDeck)[BoardState[x + 1, y].CardID];
                     if (EnemyCard != null)
                     {
                         //check east value
@@ -301,10 +301,10 @@ namespace Duodecad
             //check cell above
             if (y > 0)
             {
-                if (BoardState[x, y - 1].OriginalOwner != AiPlayerNumber && BoardState[x, y - 1].CardID != -1)
+                if (BoardState[x, y - 1].Owner != AiPlayerNumber && BoardState[x, y - 1].CardID != -1)
                 {
                     //get enemy card
-                    EnemyCard = EnemyDeck[BoardState[x, y - 1].CardID];
+                    EnemyCard = (BoardState[x, y - 1].OriginalOwner == AiPlayerNumber ? AiDeck : EnemyDeck)[BoardState[x, y - 1].CardID];
                     if (EnemyCard != null)
                     {
                         //check north value
@@ -319,10 +319,10 @@ namespace Duodecad
             //check cell below
             if (y < 2)
             {
-                if (BoardState[x, y + 1].OriginalOwner != AiPlayerNumber && BoardState[x, y + 1].CardID != -1)
+                if (BoardState[x, y + 1].Owner != AiPlayerNumber && BoardState[x, y + 1].CardID != -1)
                 {
                     //get enemy card
-                    EnemyCard = EnemyDeck[BoardState[x, y + 1].CardID];
+                    EnemyCard = (BoardState[x, y + 1].OriginalOwner == AiPlayerNumber ? AiDeck : EnemyDeck)[BoardState[x, y + 1].CardID];
                     if (EnemyCard != null)
                     {
                         //check south value
