@@ -307,7 +307,7 @@ namespace Duodecad {
 #endregion
                 #region Custom Deck Select
                 } else {
-                    if (PlayerNum == 1) {
+                    if (PlayerNum == 1 || GameMode == CardGame.GAME_MODES.HOTSEAT) {
                         if (SystemVars.g_PlayerOneProfile.GetCustomDeckCount() > 0) {
                             // A deck is accepted only when its index is in range and the profile
                             // owns enough copies of every card in it. Then all six names are
@@ -434,7 +434,7 @@ namespace Duodecad {
             #region corrective scroll settings
             //Correct Scroll
             if (ShowCustom) {
-                if (PlayerNum == 1) {
+                if (PlayerNum == 1 || GameMode == CardGame.GAME_MODES.HOTSEAT) {
                     // Keeps the window full at the end of the list. For example, 20 entries with
                     // 11 rows allow a scroll of at most 9.
                     if (PickCardsScroll > SystemVars.g_PlayerOneProfile.GetCustomDeckCount() - ListMaxSize) {
@@ -576,7 +576,7 @@ namespace Duodecad {
                     for (int i = 0; i < 6; ++i) {
                         ColorToUse = Color.White;
                         
-                        if (PlayerNum == 1) {
+                        if (PlayerNum == 1 || GameMode == CardGame.GAME_MODES.HOTSEAT) {
                             if (SystemVars.g_PlayerOneProfile.GetCustomDeckCount() > 0) {
                                 CardCheck = SystemVars.g_PlayerOneProfile.GetCustomCardDeck(CustomDeckID).GetCardName(i);
                                 if (CustomDeckCardOccurances.ContainsKey(CardCheck)) {

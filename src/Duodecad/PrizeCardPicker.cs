@@ -147,9 +147,9 @@ namespace Duodecad
                 
             }
 
-            // The texture is loaded by card name every frame, so each prize card needs a texture
-            // under DATA_2D\CARDS with that exact name.
-            this.CardPreview = SystemVars.g_MainContentManager.Load<Texture2D>(@"DATA_2D\CARDS\" + AvailiableCards.AvailiableCards[CurrentSelection].CardName);
+            // The texture is the card's CardTexture without its four-character extension.
+            string PreviewTexture = DeckHandler.GetCardByName(AvailiableCards.AvailiableCards[CurrentSelection].CardName).CardTexture;
+            this.CardPreview = SystemVars.g_MainContentManager.Load<Texture2D>(@"DATA_2D\CARDS\" + PreviewTexture.Substring(0, PreviewTexture.Length - 4));
 
             // Render state is restored before the 3D draw because the SpriteBatch and text calls
             // above change it.
