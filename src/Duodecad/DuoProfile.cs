@@ -761,12 +761,10 @@ namespace Duodecad
                 return;
             }
 
-            // Contains uses reference equality on a freshly built card, so this check never finds
-            // a match and every call appends a new entry.
-            if (!PlayerSeenCards.Contains(NewProfileCard))
+            if (!HaveSeenCard(NewProfileCard.CardName))
             {
                 PlayerSeenCards.Add(NewProfileCard);
-                PlayerOwnedCards.Sort((a, b) => a.CardName.CompareTo(b.CardName));
+                PlayerSeenCards.Sort((a, b) => a.CardName.CompareTo(b.CardName));
             }
         }
 
