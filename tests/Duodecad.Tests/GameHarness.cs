@@ -60,8 +60,13 @@ namespace Duodecad.Tests
 
         /// <summary>One turn of the platform's run loop: a frame, then the graphics work that the
         /// game's loading thread hands to the game thread.</summary>
+        public int FrameCount;
+        /// <summary>Draws one frame in this many (drawing under llvmpipe is slow); 1 draws all.</summary>
+        public int DrawEvery = 1;
         void Frame()
         {
+            if (++FrameCount % DrawEvery != 0)
+                Game.SuppressDraw();
             Game.Tick();
             runQueuedGraphicsWork.Invoke(null, null);
         }

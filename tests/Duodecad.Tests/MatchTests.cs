@@ -1,0 +1,263 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Duodecad;
+using Microsoft.Xna.Framework.Input;
+using Xunit;
+
+namespace Duodecad.Tests
+{
+    /// <summary>
+    /// The match jobs, played through Game1 with the keyboard-driven pads as a player plays them:
+    /// Play Game, a mode, the setup screen, Start, the picker, turns to a full board, the trade,
+    /// back to the menu.
+    /// </summary>
+    public class MatchTests
+    {
+        public static T Get<T>(object o, string name)
+        {
+            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
+        }
+
+        public static void Set(object o, string name, object value)
+        {
+            o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).SetValue(o, value);
+        }
+
+        /// <summary>The pad keys of one player: A, up, down, left, right.</summary>
+        static readonly Keys[] PadOne = { Keys.Enter, Keys.Up, Keys.Down, Keys.Left, Keys.Right };
+        static readonly Keys[] PadTwo = { Keys.NumPad0, Keys.NumPad8, Keys.NumPad2, Keys.NumPad4, Keys.NumPad6 };
+
+        static CardGame Engine(GameHarness g) { return g.Field<CardGame>("CardEngine"); }
+
+        /// <summary>Main menu → Play Game → the mode's entry → setup keys → Start; on to the picker.</summary>
+        internal static void StartMatch(GameHarness g, int mode, params Keys[] setup)
+        {
+            g.Choose(0);
+            g.Choose(mode);
+            g.WaitFor(() => SystemVars.g_ActiveMenu == Menu.MENU_SCREENS.MENU_GAME_SETUP && !Menu.WaitingForFade, "the setup screen");
+            foreach (Keys key in setup)
+                g.Press(key, 3);
+            g.Press(Keys.Q, 30);
+            g.WaitFor(() => Engine(g).CurrentState == CardGame.CARD_GAME_STATES.PICK_CARDS, "the card picker");
+        }
+
+        /// <summary>Picks six cards row by row (A, and down when a row is used up).</summary>
+        static void PickSix(GameHarness g, Keys[] pad, CardGame.CARD_GAME_STATES until)
+        {
+            object picker = Get<object>(Engine(g), "PlayerCardPicker");
+            for (int i = 0; i < 40 && Engine(g).CurrentState != until; i++)
+            {
+                int before = Get<int>(picker, "Player1CardsTotal");
+                g.Press(pad[0], 3);
+                if (Engine(g).CurrentState != until && Get<int>(picker, "Player1CardsTotal") == before)
+                    g.Press(pad[2], 3);
+            }
+            Assert.Equal(until, Engine(g).CurrentState);
+        }
+
+        /// <summary>Plays every turn of the pad players (the AI plays its own) until the board is
+        /// full: A on the first card in hand, the cursor to the first free cell, A.</summary>
+        static void PlayToFullBoard(GameHarness g, Keys[] playerOne, Keys[] playerTwo)
+        {
+            CardGame e = Engine(g);
+            for (int i = 0; i < 4000 && e.CurrentState == CardGame.CARD_GAME_STATES.IN_GAME; i++)
+            {
+                Keys[] pad = e.WhosTurn == 1 ? playerOne : playerTwo;
+                if (e.TurnWait || pad == null || e.BoardFull())
+                {
+                    g.Frames(5);
+                    continue;
+                }
+                if (e.nCursorMode != CardGame.CURSOR_MODES.ON_BOARD)
+                {
+                    g.Press(pad[0], 3);
+                    continue;
+                }
+                int free = Enumerable.Range(0, 12).First(c => e.GameBoard[c % 4, c / 4].Owner == 0);
+                int x = free % 4, y = free / 4;
+                if (e.nCursorBoardY != y)
+                    g.Press(e.nCursorBoardY > y ? pad[1] : pad[2], 3);
+                else if (e.nCursorBoardX != x)
+                    g.Press(e.nCursorBoardX > x ? pad[3] : pad[4], 3);
+                else
+                    g.Press(pad[0], 3);
+            }
+            g.WaitFor(() => e.CurrentState == CardGame.CARD_GAME_STATES.GAME_END, "the end of the match");
+        }
+
+        /// <summary>A until the trade is done and the rematch screen shows, then B back to the menu.</summary>
+        static void FinishToMenu(GameHarness g, Keys a)
+        {
+            for (int i = 0; i < 20 && Engine(g).CurrentState == CardGame.CARD_GAME_STATES.GAME_END; i++)
+                g.Press(a, 30);
+            Assert.Equal(CardGame.CARD_GAME_STATES.REMATCH, Engine(g).CurrentState);
+            g.Press(Keys.RightShift, 30);
+            Assert.Equal(GAME_STATE.STATE_MENU, SystemVars.g_EngineState);
+        }
+
+        static DuoProfile Saved(string storage, string gamertag)
+        {
+            DuoProfile saved = new DuoProfile();
+            saved.LoadProfile(gamertag, "Failsafe", SystemVars.g_StorageDevice, false);
+            return saved;
+        }
+
+        static List<string> Seen(DuoProfile p)
+        {
+            return Get<List<ProfileGameCard>>(p, "PlayerSeenCards").Select(c => c.CardName).ToList();
+        }
+
+        [Fact]
+        public void VersusAiMatchWithTradeOneIsPlayedTradedAndSaved()
+        {
+            using (GameHarness g = new GameHarness())
+            {
+                g.DrawEvery = 8;
+                g.StartToMainMenu();
+                DuoProfile p1 = SystemVars.g_PlayerOneProfile;
+                int owned = p1.TotalOwnedCards(), coins = p1.GetCurrency();
+                HashSet<string> seen = new HashSet<string>(Seen(p1));
+                // Trade row: None → One; Elemental, Combo, Plus and Same on.
+                StartMatch(g, 0, Keys.Down, Keys.Right, Keys.Down, Keys.Enter, Keys.Down, Keys.Enter,
+                    Keys.Down, Keys.Down, Keys.Down, Keys.Enter, Keys.Down, Keys.Down, Keys.Enter);
+                CardGame e = Engine(g);
+                Assert.True(e.Rules.GameRule_TradeOne && e.Rules.GameRule_Elemental && e.Rules.GameRule_Combo
+                    && e.Rules.GameRule_Plus && e.Rules.GameRule_Same && !e.Rules.GameRule_Bully);
+                PickSix(g, PadOne, CardGame.CARD_GAME_STATES.IN_GAME);
+                string[] aiCards = e.PlayerTwoDeck.Select(c => c.CardName).ToArray();
+                PlayToFullBoard(g, PadOne, null);
+                int p1Score = e.Player1Score, p2Score = e.Player2Score;
+                FinishToMenu(g, Keys.Enter);
+
+                int won = p1Score > p2Score ? 1 : 0, drawn = p1Score == p2Score ? 1 : 0;
+                Assert.Equal(owned + (p1Score > p2Score ? 1 : p1Score < p2Score ? -1 : 0), p1.TotalOwnedCards());
+                Assert.Equal(1, p1.GetGamesPlayed());
+                Assert.Equal(won, p1.GetGamesWon());
+                Assert.Equal(drawn, p1.GetGamesDrawn());
+                // Bonuses are credited as they happen, then once more times the win or lose factor.
+                int multiplier = won == 1 ? Currency.WinMultiplier : Currency.LoseMultiplier;
+                Assert.Equal(coins + e.RoundCurrencyP1 + e.RoundCurrencyP1 / multiplier, p1.GetCurrency());
+                Assert.All(aiCards, name => Assert.True(p1.HaveSeenCard(name)));
+                // Each card is seen once, however often it is met.
+                seen.UnionWith(aiCards);
+                Assert.Equal(seen.OrderBy(n => n, StringComparer.Ordinal), Seen(p1));
+
+                DuoProfile saved = Saved(g.Storage, "Tester");
+                Assert.Equal(p1.TotalOwnedCards(), saved.TotalOwnedCards());
+                Assert.Equal(p1.GetCurrency(), saved.GetCurrency());
+                Assert.Equal(1, saved.GetGamesPlayed());
+                Assert.Equal(won, saved.GetGamesWon());
+                Assert.Equal(Seen(p1), Seen(saved));
+            }
+        }
+
+        [Fact]
+        public void LocalMatchOnOnePadWithAGuestEndsWithoutTrade()
+        {
+            using (GameHarness g = new GameHarness())
+            {
+                g.DrawEvery = 8;
+                g.StartToMainMenu();
+                DuoProfile p1 = SystemVars.g_PlayerOneProfile;
+                int owned = p1.TotalOwnedCards();
+                // The trade row is skipped in this mode and the trade forced to None.
+                StartMatch(g, 1, Keys.Down, Keys.Right, Keys.Enter);
+                Assert.True(Engine(g).Rules.GameRule_TradeNone);
+                PickSix(g, PadOne, CardGame.CARD_GAME_STATES.WAITING_FOR_PLAYERS);
+                // The guest opens the custom decks (Y), tries one (A) and goes back to the cards.
+                g.Press(Keys.Space, 3);
+                g.Press(Keys.Enter, 3);
+                g.Press(Keys.Space, 3);
+                PickSix(g, PadOne, CardGame.CARD_GAME_STATES.IN_GAME);
+                PlayToFullBoard(g, PadOne, PadOne);
+                int p1Score = Engine(g).Player1Score, p2Score = Engine(g).Player2Score;
+                FinishToMenu(g, Keys.Enter);
+
+                Assert.Equal(owned, p1.TotalOwnedCards());
+                Assert.Equal(1, p1.GetGamesPlayed());
+                Assert.Equal(p1Score > p2Score ? 1 : 0, p1.GetGamesWon());
+                Assert.Equal(1, Saved(g.Storage, "Tester").GetGamesPlayed());
+            }
+        }
+
+        [Fact]
+        public void LocalTwoPadMatchTradesCardsBetweenTwoSavedProfiles()
+        {
+            Environment.SetEnvironmentVariable("DUODECAD_GAMERTAG2", "Second");
+            using (GameHarness g = new GameHarness())
+            {
+                g.DrawEvery = 8;
+                g.StartToMainMenu();
+                // A second player claims pad Two and signs in with a new profile.
+                g.Press(Keys.NumPad0, 30);
+                g.WaitFor(() => SystemVars.g_PlayerTwoProfile != null && SystemVars.g_PlayerTwoProfile.TotalOwnedCards() >= 7, "player two's profile");
+                for (int i = 0; i < 5 && SystemVars.g_BlockingDialogShow; i++)
+                    g.Press(Keys.Space, 30);
+                DuoProfile p1 = SystemVars.g_PlayerOneProfile, p2 = SystemVars.g_PlayerTwoProfile;
+                Assert.Equal("Second", p2.GetGamerTag());
+                int owned1 = p1.TotalOwnedCards(), owned2 = p2.TotalOwnedCards();
+                // Trade row: None → Direct (left).
+                StartMatch(g, 2, Keys.Down, Keys.Left);
+                Assert.True(Engine(g).Rules.GameRule_TradeDirect);
+                PickSix(g, PadOne, CardGame.CARD_GAME_STATES.WAITING_FOR_PLAYERS);
+                PickSix(g, PadTwo, CardGame.CARD_GAME_STATES.IN_GAME);
+                CardGame e = Engine(g);
+                string[] deck1 = e.PlayerOneDeck.Select(c => c.CardName).ToArray(), deck2 = e.PlayerTwoDeck.Select(c => c.CardName).ToArray();
+                PlayToFullBoard(g, PadOne, PadTwo);
+                int p1Score = e.Player1Score, p2Score = e.Player2Score;
+                g.Press(Keys.Enter, 30);
+                FinishToMenu(g, Keys.Enter);
+
+                // The winner takes the six cards the loser laid.
+                int moved = p1Score > p2Score ? 6 : p1Score < p2Score ? -6 : 0;
+                Assert.Equal(owned1 + moved, p1.TotalOwnedCards());
+                Assert.Equal(owned2 - moved, p2.TotalOwnedCards());
+                if (moved != 0)
+                    Assert.All(moved > 0 ? deck2 : deck1, name => Assert.True((moved > 0 ? p1 : p2).DoesPlayerOwnCard(name)));
+                Assert.Equal(p1.TotalOwnedCards(), Saved(g.Storage, "Tester").TotalOwnedCards());
+                Assert.Equal(p2.TotalOwnedCards(), Saved(g.Storage, "Second").TotalOwnedCards());
+                Assert.Equal(1, Saved(g.Storage, "Second").GetGamesPlayed());
+            }
+        }
+
+        [Fact]
+        public void PauseResumesAndQuittingTakesThePenaltyBeforeTheSave()
+        {
+            using (GameHarness g = new GameHarness())
+            {
+                g.DrawEvery = 8;
+                g.StartToMainMenu();
+                DuoProfile p1 = SystemVars.g_PlayerOneProfile;
+                p1.AddCurrency(5000);
+                StartMatch(g, 0, Keys.Down, Keys.Right);
+                PickSix(g, PadOne, CardGame.CARD_GAME_STATES.IN_GAME);
+                CardGame e = Engine(g);
+                g.WaitFor(() => e.WhosTurn == 1 && !e.TurnWait, "player one's turn", 3000);
+                // One card of player one's on the board, taken by player two: player one is behind.
+                e.nCursorMode = CardGame.CURSOR_MODES.ON_BOARD;
+                e.nCursorCard = 0;
+                e.nCursorBoardX = Enumerable.Range(0, 4).First(x => e.GameBoard[x, 0].Owner == 0);
+                e.nCursorBoardY = 0;
+                e.PlaceCard();
+                e.GameBoard[e.nCursorBoardX, 0].Owner = 2;
+                g.WaitFor(() => e.WhosTurn == 1 && !e.TurnWait, "player one's turn", 3000);
+                int cards = Enumerable.Range(0, 12).Count(c => e.GameBoard[c % 4, c / 4].Owner != 0);
+
+                g.Press(Keys.Q, 5);
+                Assert.True(e.GamePaused);
+                Assert.Contains("Penalty of " + (cards * 454) + "CC", SystemVars.g_DialogText);
+                g.Press(Keys.Q, 5);
+                Assert.False(e.GamePaused);
+                g.Press(Keys.Q, 5);
+                int coins = p1.GetCurrency();
+                g.Press(Keys.Space, 10);
+                Assert.Equal(GAME_STATE.STATE_MENU, SystemVars.g_EngineState);
+                Assert.Equal(coins - cards * 454, p1.GetCurrency());
+                Assert.Equal(p1.GetCurrency(), Saved(g.Storage, "Tester").GetCurrency());
+            }
+        }
+    }
+}
