@@ -1403,6 +1403,7 @@ namespace Duodecad
                 {
                     this.EndGame();
                     this.CanEndGame = false;
+                    return;
                 }
             }
 
