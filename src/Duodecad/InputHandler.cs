@@ -65,6 +65,7 @@ namespace Duodecad
                             !GamePadInput.BtnButtonOne &&
                             !GamePadInput.BtnButtonTwo &&
                             !GamePadInput.BtnButtonThree &&
+                            !GamePadInput.BtnButtonFour &&
                             !GamePadInput.BtnButtonStart)
                         {
                             nLastUpdate[(int)PadIndex] = 0;
