@@ -218,7 +218,7 @@ namespace Duodecad
                 // again.
                 if (KeyTrap == false)
                 {
-                    int tmp = (int)(((int)CardsAvailiable[SelectedCard + ListScroll].CardBorder + 1)*1.5f)*1000;
+                    int tmp = (int)((((int)CardsAvailiable[SelectedCard + ListScroll].CardBorder + 1) * 1.5f) * 1000);
                     if (tmp <= SystemVars.g_PlayerOneProfile.GetCurrency())
                     {
                         // The card is stored before the credits are taken, and the profile is
