@@ -72,8 +72,8 @@ namespace Duodecad {
 
         private bool ShowCustom = false;
         /// <summary>
-        /// Selected row when custom decks are shown. It also serves as the deck index, and it keeps
-        /// its own value separate from PickCardsSelected.
+        /// Selected row when custom decks are shown; the deck is this row plus PickCardsScroll. It
+        /// keeps its own value separate from PickCardsSelected.
         /// </summary>
         private int CustomDeckID = 0; //Used to find the 'current' card ID selected by the player when viewing custom decks
 
@@ -312,10 +312,10 @@ namespace Duodecad {
                             // A deck is accepted only when its index is in range and the profile
                             // owns enough copies of every card in it. Then all six names are
                             // copied into the hand at once.
-                            if (CustomDeckID >= 0 && CustomDeckID < SystemVars.g_PlayerOneProfile.GetCustomDeckCount()) {
-                                if (SystemVars.g_PlayerOneProfile.GetCustomCardDeck(CustomDeckID).IsDeckComplete(SystemVars.g_PlayerOneProfile)) {
+                            if (CustomDeckID + PickCardsScroll >= 0 && CustomDeckID + PickCardsScroll < SystemVars.g_PlayerOneProfile.GetCustomDeckCount()) {
+                                if (SystemVars.g_PlayerOneProfile.GetCustomCardDeck(CustomDeckID + PickCardsScroll).IsDeckComplete(SystemVars.g_PlayerOneProfile)) {
                                     for (int i = 0; i < 6; ++i) {
-                                        ChosenCards.AddCardSeperate(SystemVars.g_PlayerOneProfile.GetCustomCardDeck(CustomDeckID).GetCardName(i));
+                                        ChosenCards.AddCardSeperate(SystemVars.g_PlayerOneProfile.GetCustomCardDeck(CustomDeckID + PickCardsScroll).GetCardName(i));
                                     }
 
                                     Player1CardsTotal = 6;
@@ -326,10 +326,10 @@ namespace Duodecad {
                         }
                     } else {
                         if (SystemVars.g_PlayerTwoProfile.GetCustomDeckCount() > 0) {
-                            if (CustomDeckID >= 0 && CustomDeckID < SystemVars.g_PlayerTwoProfile.GetCustomDeckCount()) {
-                                if (SystemVars.g_PlayerTwoProfile.GetCustomCardDeck(CustomDeckID).IsDeckComplete(SystemVars.g_PlayerTwoProfile)) {
+                            if (CustomDeckID + PickCardsScroll >= 0 && CustomDeckID + PickCardsScroll < SystemVars.g_PlayerTwoProfile.GetCustomDeckCount()) {
+                                if (SystemVars.g_PlayerTwoProfile.GetCustomCardDeck(CustomDeckID + PickCardsScroll).IsDeckComplete(SystemVars.g_PlayerTwoProfile)) {
                                     for (int i = 0; i < 6; ++i) {
-                                        ChosenCards.AddCardSeperate(SystemVars.g_PlayerTwoProfile.GetCustomCardDeck(CustomDeckID).GetCardName(i));
+                                        ChosenCards.AddCardSeperate(SystemVars.g_PlayerTwoProfile.GetCustomCardDeck(CustomDeckID + PickCardsScroll).GetCardName(i));
                                     }
 
                                     Player1CardsTotal = 6;
@@ -578,7 +578,7 @@ namespace Duodecad {
                         
                         if (PlayerNum == 1) {
                             if (SystemVars.g_PlayerOneProfile.GetCustomDeckCount() > 0) {
-                                CardCheck = SystemVars.g_PlayerOneProfile.GetCustomCardDeck(CustomDeckID).GetCardName(i);
+                                CardCheck = SystemVars.g_PlayerOneProfile.GetCustomCardDeck(CustomDeckID + PickCardsScroll).GetCardName(i);
                                 if (CustomDeckCardOccurances.ContainsKey(CardCheck)) {
                                     CustomDeckCardOccurances[CardCheck]++;
                                 } else {
@@ -599,7 +599,7 @@ namespace Duodecad {
                             }
                         } else {
                             if (SystemVars.g_PlayerTwoProfile.GetCustomDeckCount() > 0) {
-                                CardCheck = SystemVars.g_PlayerTwoProfile.GetCustomCardDeck(CustomDeckID).GetCardName(i);
+                                CardCheck = SystemVars.g_PlayerTwoProfile.GetCustomCardDeck(CustomDeckID + PickCardsScroll).GetCardName(i);
                             
                                 if (CustomDeckCardOccurances.ContainsKey(CardCheck)) {
                                     CustomDeckCardOccurances[CardCheck]++;
