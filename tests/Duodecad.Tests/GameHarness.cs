@@ -129,6 +129,41 @@ namespace Duodecad.Tests
             }
         }
 
+        /// <summary>Types into the game window, as a player's keyboard does, and ends with a key
+        /// (Enter finishes, Escape cancels the Guide's keyboard input or message box).</summary>
+        public void Type(string text, Keys end = Keys.Enter)
+        {
+            MethodInfo raise = typeof(Microsoft.Xna.Framework.GameWindow).GetMethod("OnTextInput", BindingFlags.NonPublic | BindingFlags.Instance);
+            foreach (char c in text)
+                raise.Invoke(Game.Window, new object[] { new Microsoft.Xna.Framework.TextInputEventArgs(c) });
+            raise.Invoke(Game.Window, new object[] { new Microsoft.Xna.Framework.TextInputEventArgs(end == Keys.Enter ? '\r' : '\u001b', end) });
+            Frames(15);
+        }
+
+        /// <summary>The text lines the active menu screen draws, in order, one per line: the
+        /// screen is drawn with the text panel away, so its queued lines are left to read.</summary>
+        public string ScreenText()
+        {
+            FieldInfo panel = typeof(HS_Text).GetField("TextPanel", BindingFlags.NonPublic | BindingFlags.Static);
+            System.Collections.IList batch = (System.Collections.IList)typeof(HS_Text).GetField("TextBatch", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            object saved = panel.GetValue(null);
+            panel.SetValue(null, null);
+            try { Menu.DrawMenu(SystemVars.g_ActiveMenu); }
+            catch (NullReferenceException) { }
+            finally { panel.SetValue(null, saved); }
+            List<string> lines = new List<string>();
+            foreach (object line in batch) lines.Add((string)line.GetType().GetField("Text").GetValue(line));
+            batch.Clear();
+            return string.Join("\n", lines);
+        }
+
+        /// <summary>A field of an object, or a static field when owner is a Type.</summary>
+        public static T Get<T>(object owner, string name)
+        {
+            Type type = owner as Type ?? owner.GetType();
+            return (T)type.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance).GetValue(owner is Type ? null : owner);
+        }
+
         public T Field<T>(string name)
         {
             return (T)typeof(Game1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);
