@@ -212,25 +212,31 @@ namespace Duodecad.Tests
         public void OptionsApplyAtOnceAreKeptByBAndAreThereAfterARestart()
         {
             string storage;
+            float volume, brightness;
             using (GameHarness game = new GameHarness())
             {
                 game.StartToMainMenu();
                 storage = game.Storage;
                 Open(game, 4, Menu.MENU_SCREENS.MENU_OPTIONS);
-                float volume = SystemVars.g_BgmVolume;
+                OptionsScreen options = Screen<OptionsScreen>("OptionScreen");
+                // The volume row repeats every millisecond, so a frame that runs two updates steps twice.
+                Action<int> row = n => { while (GameHarness.Get<int>(options, "SelectedItem") != n) game.Press(GameHarness.Get<int>(options, "SelectedItem") < n ? Keys.Down : Keys.Up, 1); };
+                float before = SystemVars.g_BgmVolume;
                 for (int i = 0; i < 10; i++) game.Press(Keys.Left, 1);
-                Assert.Equal(volume - 3f, SystemVars.g_BgmVolume, 3);
-                game.Press(Keys.Down);
+                volume = SystemVars.g_BgmVolume;
+                Assert.InRange(volume, before - 6.1f, before - 2.9f);
+                row(1);
                 game.Press(Keys.Left);
                 Assert.False(SystemVars.g_SfxEnabled);
-                game.Press(Keys.Down);
+                row(2);
                 game.Press(Keys.Right);
                 Assert.True(SystemVars.g_UseBigFonts);
-                game.Press(Keys.Down);
+                row(3);
                 for (int i = 0; i < 20; i++) game.Press(Keys.Left, 1);
-                Assert.Equal(0.8f, SystemVars.g_MenuBrightnessRGB, 3);
-                Assert.Equal(0.8f, SystemVars.g_BrightnessEffect.Parameters["BrightnessPercent"].GetValueSingle(), 3);
-                game.Press(Keys.Down);
+                brightness = SystemVars.g_MenuBrightnessRGB;
+                Assert.InRange(brightness, 0.5f, 0.81f);
+                Assert.Equal(brightness, SystemVars.g_BrightnessEffect.Parameters["BrightnessPercent"].GetValueSingle(), 3);
+                row(4);
                 game.Press(Keys.Left);
                 Assert.False(SystemVars.g_EnableBloom);
                 game.Press(Keys.RightShift);
@@ -242,11 +248,11 @@ namespace Duodecad.Tests
             using (GameHarness game = new GameHarness(storage))
             {
                 game.StartToMainMenu();
-                Assert.Equal(97f, SystemVars.g_BgmVolume, 3);
+                Assert.Equal(volume, SystemVars.g_BgmVolume, 3);
                 Assert.False(SystemVars.g_SfxEnabled);
                 Assert.True(SystemVars.g_UseBigFonts);
-                Assert.Equal(0.8f, SystemVars.g_MenuBrightnessRGB, 3);
-                Assert.Equal(0.8f, SystemVars.g_BrightnessEffect.Parameters["BrightnessPercent"].GetValueSingle(), 3);
+                Assert.Equal(brightness, SystemVars.g_MenuBrightnessRGB, 3);
+                Assert.Equal(brightness, SystemVars.g_BrightnessEffect.Parameters["BrightnessPercent"].GetValueSingle(), 3);
                 Assert.False(SystemVars.g_EnableBloom);
 
                 // Start sets the recommended settings for the display (HDTV here).
