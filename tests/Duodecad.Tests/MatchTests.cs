@@ -85,7 +85,8 @@ namespace Duodecad.Tests
                 else
                     g.Press(pad[0], 3);
             }
-            g.WaitFor(() => e.CurrentState == CardGame.CARD_GAME_STATES.GAME_END, "the end of the match");
+            // The one-pad mode has no trade and goes on to the rematch screen at once.
+            g.WaitFor(() => e.CurrentState == CardGame.CARD_GAME_STATES.GAME_END || e.CurrentState == CardGame.CARD_GAME_STATES.REMATCH, "the end of the match");
         }
 
         /// <summary>A until the trade is done and the rematch screen shows, then B back to the menu.</summary>
@@ -133,7 +134,9 @@ namespace Duodecad.Tests
                 FinishToMenu(g, Keys.Enter);
 
                 int won = p1Score > p2Score ? 1 : 0, drawn = p1Score == p2Score ? 1 : 0;
-                Assert.Equal(owned + (p1Score > p2Score ? 1 : p1Score < p2Score ? -1 : 0), p1.TotalOwnedCards());
+                int traded = owned + (p1Score > p2Score ? 1 : p1Score < p2Score ? -1 : 0);
+                // Back in the menu the game tops a collection up to seven cards.
+                Assert.Equal(Math.Max(7, traded), p1.TotalOwnedCards());
                 Assert.Equal(1, p1.GetGamesPlayed());
                 Assert.Equal(won, p1.GetGamesWon());
                 Assert.Equal(drawn, p1.GetGamesDrawn());
@@ -211,10 +214,11 @@ namespace Duodecad.Tests
                 g.Press(Keys.Enter, 30);
                 FinishToMenu(g, Keys.Enter);
 
-                // The winner takes the six cards the loser laid.
+                // The winner takes the six cards the loser laid; back in the menu the game tops the
+                // loser's collection up to seven cards.
                 int moved = p1Score > p2Score ? 6 : p1Score < p2Score ? -6 : 0;
-                Assert.Equal(owned1 + moved, p1.TotalOwnedCards());
-                Assert.Equal(owned2 - moved, p2.TotalOwnedCards());
+                Assert.Equal(Math.Max(7, owned1 + moved), p1.TotalOwnedCards());
+                Assert.Equal(Math.Max(7, owned2 - moved), p2.TotalOwnedCards());
                 if (moved != 0)
                     Assert.All(moved > 0 ? deck2 : deck1, name => Assert.True((moved > 0 ? p1 : p2).DoesPlayerOwnCard(name)));
                 Assert.Equal(p1.TotalOwnedCards(), Saved(g.Storage, "Tester").TotalOwnedCards());
