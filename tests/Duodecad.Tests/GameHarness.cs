@@ -175,6 +175,14 @@ namespace Duodecad.Tests
             return (T)type.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance).GetValue(owner is Type ? null : owner);
         }
 
+        /// <summary>A profile as it was last saved to the storage folder.</summary>
+        public static DuoProfile Saved(string gamertag)
+        {
+            DuoProfile saved = new DuoProfile();
+            saved.LoadProfile(gamertag, "Failsafe", SystemVars.g_StorageDevice, false);
+            return saved;
+        }
+
         public T Field<T>(string name)
         {
             return (T)typeof(Game1).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game);

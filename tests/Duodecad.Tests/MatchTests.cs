@@ -16,11 +16,6 @@ namespace Duodecad.Tests
     /// </summary>
     public class MatchTests
     {
-        public static T Get<T>(object o, string name)
-        {
-            return (T)o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
-        }
-
         public static void Set(object o, string name, object value)
         {
             o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).SetValue(o, value);
@@ -47,12 +42,12 @@ namespace Duodecad.Tests
         /// <summary>Picks six cards row by row (A, and down when a row is used up).</summary>
         static void PickSix(GameHarness g, Keys[] pad, CardGame.CARD_GAME_STATES until)
         {
-            object picker = Get<object>(Engine(g), "PlayerCardPicker");
+            object picker = GameHarness.Get<object>(Engine(g), "PlayerCardPicker");
             for (int i = 0; i < 40 && Engine(g).CurrentState != until; i++)
             {
-                int before = Get<int>(picker, "Player1CardsTotal");
+                int before = GameHarness.Get<int>(picker, "Player1CardsTotal");
                 g.Press(pad[0], 3);
-                if (Engine(g).CurrentState != until && Get<int>(picker, "Player1CardsTotal") == before)
+                if (Engine(g).CurrentState != until && GameHarness.Get<int>(picker, "Player1CardsTotal") == before)
                     g.Press(pad[2], 3);
             }
             Assert.Equal(until, Engine(g).CurrentState);
@@ -99,16 +94,9 @@ namespace Duodecad.Tests
             Assert.Equal(GAME_STATE.STATE_MENU, SystemVars.g_EngineState);
         }
 
-        static DuoProfile Saved(string storage, string gamertag)
-        {
-            DuoProfile saved = new DuoProfile();
-            saved.LoadProfile(gamertag, "Failsafe", SystemVars.g_StorageDevice, false);
-            return saved;
-        }
-
         static List<string> Seen(DuoProfile p)
         {
-            return Get<List<ProfileGameCard>>(p, "PlayerSeenCards").Select(c => c.CardName).ToList();
+            return GameHarness.Get<List<ProfileGameCard>>(p, "PlayerSeenCards").Select(c => c.CardName).ToList();
         }
 
         [Fact]
@@ -148,7 +136,7 @@ namespace Duodecad.Tests
                 seen.UnionWith(aiCards);
                 Assert.Equal(seen.OrderBy(n => n, StringComparer.Ordinal), Seen(p1));
 
-                DuoProfile saved = Saved(g.Storage, "Tester");
+                DuoProfile saved = GameHarness.Saved("Tester");
                 Assert.Equal(p1.TotalOwnedCards(), saved.TotalOwnedCards());
                 Assert.Equal(p1.GetCurrency(), saved.GetCurrency());
                 Assert.Equal(1, saved.GetGamesPlayed());
@@ -182,7 +170,7 @@ namespace Duodecad.Tests
                 Assert.Equal(owned, p1.TotalOwnedCards());
                 Assert.Equal(1, p1.GetGamesPlayed());
                 Assert.Equal(p1Score > p2Score ? 1 : 0, p1.GetGamesWon());
-                Assert.Equal(1, Saved(g.Storage, "Tester").GetGamesPlayed());
+                Assert.Equal(1, GameHarness.Saved("Tester").GetGamesPlayed());
             }
         }
 
@@ -221,9 +209,9 @@ namespace Duodecad.Tests
                 Assert.Equal(Math.Max(7, owned2 - moved), p2.TotalOwnedCards());
                 if (moved != 0)
                     Assert.All(moved > 0 ? deck2 : deck1, name => Assert.True((moved > 0 ? p1 : p2).DoesPlayerOwnCard(name)));
-                Assert.Equal(p1.TotalOwnedCards(), Saved(g.Storage, "Tester").TotalOwnedCards());
-                Assert.Equal(p2.TotalOwnedCards(), Saved(g.Storage, "Second").TotalOwnedCards());
-                Assert.Equal(1, Saved(g.Storage, "Second").GetGamesPlayed());
+                Assert.Equal(p1.TotalOwnedCards(), GameHarness.Saved("Tester").TotalOwnedCards());
+                Assert.Equal(p2.TotalOwnedCards(), GameHarness.Saved("Second").TotalOwnedCards());
+                Assert.Equal(1, GameHarness.Saved("Second").GetGamesPlayed());
             }
         }
 
@@ -260,7 +248,7 @@ namespace Duodecad.Tests
                 g.Press(Keys.Space, 10);
                 Assert.Equal(GAME_STATE.STATE_MENU, SystemVars.g_EngineState);
                 Assert.Equal(coins - cards * 454, p1.GetCurrency());
-                Assert.Equal(p1.GetCurrency(), Saved(g.Storage, "Tester").GetCurrency());
+                Assert.Equal(p1.GetCurrency(), GameHarness.Saved("Tester").GetCurrency());
             }
         }
     }

@@ -21,13 +21,6 @@ namespace Duodecad.Tests
             game.WaitFor(() => SystemVars.g_ActiveMenu == screen && !Menu.WaitingForFade, screen.ToString());
         }
 
-        static DuoProfile Saved(string gamertag)
-        {
-            DuoProfile saved = new DuoProfile();
-            saved.LoadProfile(gamertag, "Failsafe", SystemVars.g_StorageDevice, false);
-            return saved;
-        }
-
         [Fact]
         public void ShopSellsAnAffordableCardAtItsShownPriceAndNoUnaffordableOne()
         {
@@ -50,7 +43,7 @@ namespace Duodecad.Tests
                 Assert.Equal(owned + 1, profile.GetCardCount(card));
                 Assert.Equal(0, profile.GetCurrency());
                 Assert.True(GameHarness.Get<bool>(SystemVars.g_CardOverlay, "Displaying"));
-                DuoProfile saved = Saved("Tester");
+                DuoProfile saved = GameHarness.Saved("Tester");
                 Assert.Equal(owned + 1, saved.GetCardCount(card));
                 Assert.Equal(0, saved.GetCurrency());
 

@@ -12,6 +12,7 @@ namespace Duodecad.Tests
         [Fact]
         public void SavedProfileIsReadBackThroughTheStorageReplacement()
         {
+            SystemVars.g_BlockingDialogShow = false;
             string root = Path.Combine(Path.GetTempPath(), "duodecad-test-" + Guid.NewGuid());
             Environment.SetEnvironmentVariable("DUODECAD_STORAGE", root);
             IAsyncResult selector = StorageDevice.BeginShowSelector(PlayerIndex.One, null, null);

@@ -85,7 +85,7 @@ namespace Duodecad.Tests
 
         List<string> Messages()
         {
-            return MatchTests.Get<System.Collections.IList>(e.CommentryHandler, "MessageQueue").Cast<GameCommentator.MessageContainer>().Select(m => m.MessageString).ToList();
+            return GameHarness.Get<System.Collections.IList>(e.CommentryHandler, "MessageQueue").Cast<GameCommentator.MessageContainer>().Select(m => m.MessageString).ToList();
         }
 
         [Fact]
@@ -253,8 +253,8 @@ namespace Duodecad.Tests
                 // Player two wins 8-4 with trade One: the prizes are player one's laid cards,
                 // and player two's win is paid as a win.
                 EndWith(CardGame.GAME_MODES.HOTSEAT_2, 4, r => { r.GameRule_TradeNone = false; r.GameRule_TradeOne = true; }, 10);
-                object dialog = MatchTests.Get<object>(e, "ChooseWinningsDialog");
-                CardPicker prizes = MatchTests.Get<CardPicker>(dialog, "AvailiableCards");
+                object dialog = GameHarness.Get<object>(e, "ChooseWinningsDialog");
+                CardPicker prizes = GameHarness.Get<CardPicker>(dialog, "AvailiableCards");
                 Assert.Equal(e.PlayerOneDeck.Select(c => c.CardName).OrderBy(n => n), prizes.AvailiableCards.SelectMany(c => Enumerable.Repeat(c.CardName, c.CardCount)).OrderBy(n => n));
                 Assert.Equal(1, p2.GetGamesWon());
                 Assert.Equal(100 * Currency.LoseMultiplier + 10 * Currency.WinMultiplier, p2.GetCurrency());
@@ -283,7 +283,7 @@ namespace Duodecad.Tests
                 {
                     MatchTests.Set(e, "CanEndGame", false);
                     e.ProcessVersusAiEndGame();
-                    taken.Add(MatchTests.Get<List<string>>(e, "CardStrings").Last());
+                    taken.Add(GameHarness.Get<List<string>>(e, "CardStrings").Last());
                 }
                 Assert.Contains("Voidseer", taken);
                 Assert.Equal(6, taken.Count);
