@@ -14,11 +14,15 @@ namespace SyvoNia
         public VertexPositionNormalTexture[] ShapeVertices = null;
         public int ShapeTriangles;
         public VertexBuffer ShapeBuffer;
+        bool ReverseTexture = false;
         /// <summary>
-        /// Only read inside BuildShape, which runs from the constructor, so setting this after
-        /// construction does not change the uploaded vertices.
+        /// Mirrors the texture; setting it rebuilds the vertices and uploads them again.
         /// </summary>
-        public bool ReverseTex = false;
+        public bool ReverseTex
+        {
+            get { return ReverseTexture; }
+            set { ReverseTexture = value; BuildShape(); ShapeBuffer.SetData(ShapeVertices); }
+        }
         
         public HS_Cube(Vector3 position, Vector3 size, GraphicsDevice GfxDev)
         {
@@ -26,14 +30,8 @@ namespace SyvoNia
             ShapePosition = position;
             BuildShape();
 
-            // The vertex buffer comes from HS_Cube_Data and is created once, sized from the first
-            // cube's vertex count. Every cube has 36 vertices, so that size fits all of them.
-            if (!HS_Cube_Data.Init)
-                HS_Cube_Data.InitShapeBuffer(GfxDev, ShapeVertices.Length);
-
-            // Every cube takes the same buffer reference, and SetData writes this cube's vertices
-            // into it, replacing whatever the previous cube wrote.
-            ShapeBuffer = HS_Cube_Data.ShapeBuffer;
+            // Each cube creates its own buffer, so cubes never overwrite each other's vertices.
+            ShapeBuffer = new VertexBuffer(GfxDev, typeof(VertexPositionNormalTexture), ShapeVertices.Length, BufferUsage.None);
             ShapeBuffer.SetData(ShapeVertices);
         }
 

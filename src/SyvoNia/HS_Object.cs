@@ -152,6 +152,7 @@ namespace SyvoNia
         /// <param name="Height">REAL-WORLD height</param>
         public void MakeQuad(float Width, float Height)
         {
+            if (GenericEffect != null) GenericEffect.Dispose();
             GenericEffect = new BasicEffect(ActiveGfxDevice);
             IsPrimitive = true;
             HS_PrimitiveType = HS_PRIMITIVE_TYPE.PT_QUAD;
@@ -174,6 +175,7 @@ namespace SyvoNia
         /// <param name="Depth">REAL-WORLD depth</param>
         public void MakeCube(float Width, float Height, float Depth)
         {
+            if (GenericEffect != null) GenericEffect.Dispose();
             GenericEffect = new BasicEffect(ActiveGfxDevice);
             IsPrimitive = true;
             HS_PrimitiveType = HS_PRIMITIVE_TYPE.PT_CUBE;
@@ -193,6 +195,7 @@ namespace SyvoNia
         /// <param name="Depth">REAL-WORLD depth</param>
         public void MakeRamp(float Width, float Height, float Depth, float HeightOffset)
         {
+            if (GenericEffect != null) GenericEffect.Dispose();
             GenericEffect = new BasicEffect(ActiveGfxDevice);
             IsPrimitive = true;
             HS_PrimitiveType = HS_PRIMITIVE_TYPE.PT_RAMP;
@@ -326,6 +329,11 @@ namespace SyvoNia
             {
                 AttachedCameras.Clear();
                 AttachedCameras = null;
+            }
+            if (GenericEffect != null)
+            {
+                GenericEffect.Dispose();
+                GenericEffect = null;
             }
             BaseModel = null;
             QuadObj = null;
@@ -666,8 +674,8 @@ namespace SyvoNia
         /// </summary>
         public void DrawObject()
         {
-            // First, check if the visibility
-            if (bHidden == true)
+            // First, check if the visibility (and that a camera is attached)
+            if (bHidden == true || AttachedCameras == null)
             {
                 return;
             }

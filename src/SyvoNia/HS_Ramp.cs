@@ -15,7 +15,15 @@ namespace SyvoNia
         public int ShapeTriangles;
         public VertexBuffer ShapeBuffer;
         float HeightOffset;
-        public bool ReverseTex = false;
+        bool ReverseTexture = false;
+        /// <summary>
+        /// Mirrors the texture; setting it rebuilds the vertices and uploads them again.
+        /// </summary>
+        public bool ReverseTex
+        {
+            get { return ReverseTexture; }
+            set { ReverseTexture = value; BuildShape(); ShapeBuffer.SetData(ShapeVertices); }
+        }
         
         public HS_Ramp(Vector3 position, Vector3 size, float RampHeightOffset, GraphicsDevice GfxDev)
         {

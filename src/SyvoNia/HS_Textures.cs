@@ -33,9 +33,9 @@ namespace SyvoNia
         {
                 if (!TexturesList.ContainsKey(name))
                 {
-                    TexturesList.Add(name, null);
                     //As oppose to SetMaterialTexture to load it in...
-                    TexturesList[name] = ContentMgr.Load<Texture2D>(path);
+                    Texture2D LoadedTexture = ContentMgr.Load<Texture2D>(path);
+                    TexturesList.Add(name, LoadedTexture);
                 }
         }
 
