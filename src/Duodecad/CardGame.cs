@@ -3266,9 +3266,9 @@ namespace Duodecad
             // CardCounter counts only the occupied opposing neighbours.
             if (x > 0)
             {
-                CardWest = GetCardFromBoard(x - 1, y);
                 if (GameBoard[x - 1, y].Owner != RootPlayer)
                 {
+                    CardWest = GetCardFromBoard(x - 1, y);
                     Competitor = GetAttackModifier(x - 1, y);
                     GameBoard[x - 1, y].HighlightDebug = Color.Yellow;
                     if (CardWest != null)
@@ -3293,9 +3293,9 @@ namespace Duodecad
             }
             if (x < BOARD_WIDTH-1)
             {
-                CardEast = GetCardFromBoard(x + 1, y);
                 if (GameBoard[x + 1, y].Owner != RootPlayer)
                 {
+                    CardEast = GetCardFromBoard(x + 1, y);
                     Competitor = GetAttackModifier(x + 1, y);
                     GameBoard[x + 1, y].HighlightDebug = Color.Red;
                     if (CardEast != null)
@@ -3324,9 +3324,9 @@ namespace Duodecad
             // together.
             if (y > 0)
             {
-                CardSouth = GetCardFromBoard(x, y - 1);
                 if (GameBoard[x, y - 1].Owner != RootPlayer)
                 {
+                    CardSouth = GetCardFromBoard(x, y - 1);
                     Competitor = GetAttackModifier(x, y - 1);
                     GameBoard[x, y - 1].HighlightDebug = Color.Blue;
                     if (CardSouth != null)
@@ -3351,9 +3351,9 @@ namespace Duodecad
             }
             if (y < BOARD_HEIGHT-1)
             {
-                CardNorth = GetCardFromBoard(x, y + 1);
                 if (GameBoard[x, y + 1].Owner != RootPlayer)
                 {
+                    CardNorth = GetCardFromBoard(x, y + 1);
                     Competitor = GetAttackModifier(x, y + 1);
                     GameBoard[x, y + 1].HighlightDebug = Color.Green;
                     if (CardNorth != null)

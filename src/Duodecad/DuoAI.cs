@@ -43,9 +43,10 @@ namespace Duodecad
             }
         }
 
-        public static readonly AiScoreData[] AiScoreTable = new AiScoreData[2]{
+        public static readonly AiScoreData[] AiScoreTable = new AiScoreData[3]{
         new AiScoreData(5, 10, 2),
-        new AiScoreData(15, 10, 2)
+        new AiScoreData(15, 10, 2),
+        new AiScoreData(10, 10, 2)
         };
         #endregion
 

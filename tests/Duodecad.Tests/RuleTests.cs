@@ -145,6 +145,15 @@ namespace Duodecad.Tests
             Lay(1, "Voidseer", 1, 1);
             Assert.Equal(1, Owner(2, 1));
             Assert.Contains("Lucky 12!", Messages());
+
+            // A side that matches the placer's own card does not count.
+            Board().GameRule_Same = true;
+            Put(1, "Pebblekin", 0, 1);          // east 3 = 3, but player one's
+            Put(2, "Pebblekin", 2, 1);          // west 3 = 3
+            Put(2, "Cinderfox", 1, 0);          // south 6: no match, no capture
+            Lay(1, "Pebblekin", 1, 1);
+            Assert.Equal(2, Owner(2, 1));
+            Assert.DoesNotContain("Same!", Messages());
         }
 
         /// <summary>Lays a card without a turn: no captures, no buffs.</summary>
@@ -194,15 +203,19 @@ namespace Duodecad.Tests
             e.PlayerOneDeck[2] = Card("Phoenix");
             for (int i = 0; i < 6; i++) e.PlayerTwoDeck[i].InHand = false;
             e.PlayerTwoDeck[1] = Card("Pebblekin");
-            DuoAI ai = new DuoAI();
-            ai.SetCardAndBoard(e.PlayerTwoDeck, e.PlayerOneDeck, e.GameBoard, 2);
-            ai.SetCursor(-1, 1, true);
-            ai.MakeAiMove();
-            // The Pebblekin (south 4) takes the Sparkmite (north 2) from [3,1]; [2,2] ties (3 = 3);
-            // [0,1] touches only cards the AI owns.
-            Assert.Equal(1, ai.MoveDestCard);
-            Assert.Equal(3, ai.MoveDestX);
-            Assert.Equal(1, ai.MoveDestY);
+            foreach (DuoAI.AI_PERSONALITIES personality in Enum.GetValues(typeof(DuoAI.AI_PERSONALITIES)))
+            {
+                DuoAI ai = new DuoAI();
+                ai.AiPersonality = personality;
+                ai.SetCardAndBoard(e.PlayerTwoDeck, e.PlayerOneDeck, e.GameBoard, 2);
+                ai.SetCursor(-1, 1, true);
+                ai.MakeAiMove();
+                // The Pebblekin (south 4) takes the Sparkmite (north 2) from [3,1]; [2,2] ties (3 = 3);
+                // [0,1] touches only cards the AI owns.
+                Assert.Equal(1, ai.MoveDestCard);
+                Assert.Equal(3, ai.MoveDestX);
+                Assert.Equal(1, ai.MoveDestY);
+            }
         }
 
         /// <summary>A full board: player one laid the top and middle-left cells, player two the
