@@ -51,7 +51,7 @@ namespace Duodecad
                     // frames keep the model's own gems setup.
                     Obj.SetMeshEffect("gems", "HS_SphereMap");
 
-                    Obj.SetCustomMeshData("gold", HS_Textures.GetTexture("GoldBorder"), null);
+                    Obj.SetCustomMeshData("border", HS_Textures.GetTexture("GoldBorder"), null);
                     Obj.SetCustomMeshData("sides", HS_Textures.GetTexture("GoldBorder"), null);
                     Obj.SetCustomMeshData("gems", HS_Textures.GetTexture("GemAmethyst"), null);
                     break;
@@ -237,8 +237,8 @@ namespace Duodecad
                     {
                         filepath = dir;
 
-                        FileStream ReadingFile = File.Open(filepath, FileMode.Open, FileAccess.Read);
-                        BinaryReader FileReader = UtilityFunctions.CreateSafeBinaryReader(ReadingFile);
+                        using FileStream ReadingFile = File.Open(filepath, FileMode.Open, FileAccess.Read);
+                        using BinaryReader FileReader = UtilityFunctions.CreateSafeBinaryReader(ReadingFile);
 
                         // Each file begins with an Int32 format version. Version 2 is version 1
                         // with the artist string appended, and any other version is closed and

@@ -370,13 +370,13 @@ namespace Duodecad
         /// </summary>
         public Boolean InitDuoGame(GAME_MODES gamemode, GameRules DesiredRules, CardDeck CardCollection, HS_Camera DesiredCamera, ContentManager content, GraphicsDevice gfxdevice, Boolean PreserveNetwork)
         {
-            GameBoardModel = new HS_Object3D(Game1.graphics.GraphicsDevice, Game1.ContentMgr);
-            TestQuad = new HS_Object3D(Game1.graphics.GraphicsDevice, Game1.ContentMgr);
-            CursorModel = new HS_Object3D(Game1.graphics.GraphicsDevice, Game1.ContentMgr);
             // Set before ResetGame and cleared only at the end, so KeepNetworkAlive can service
             // the session during loading.
             NewGameLoading = true;
             ResetGame(PreserveNetwork);
+            GameBoardModel = new HS_Object3D(Game1.graphics.GraphicsDevice, Game1.ContentMgr);
+            TestQuad = new HS_Object3D(Game1.graphics.GraphicsDevice, Game1.ContentMgr);
+            CursorModel = new HS_Object3D(Game1.graphics.GraphicsDevice, Game1.ContentMgr);
 
             MainContent = content;
             Rules = DesiredRules;
@@ -477,18 +477,18 @@ namespace Duodecad
             {
                 GameBoardModel.SetMeshEffect("cell" + (loop + 1).ToString(), "NVIDIA-ReliefMapping");
                 GameBoardModel.SetMeshEffect("gem" + (loop + 1).ToString(), "HS_SphereMap");
-                CursorModel.SetCustomMeshData("gem" + (loop + 1).ToString(), GemWhiteTexture, null);
+                GameBoardModel.SetCustomMeshData("gem" + (loop + 1).ToString(), GemWhiteTexture, null);
                 GameBoardModel.SetMeshEffectTechnique("cell" + (loop + 1).ToString(), "normal_mapping");
                 GameBoardModel.SetMeshEffectParameter("cell" + (loop + 1).ToString(), "gTileCount", 1.0f);
                 if ((loop % 2) == 0)
                 {
-                    CursorModel.SetCustomMeshData("cell" + (loop + 1).ToString(), EmptyCell, null);
+                    GameBoardModel.SetCustomMeshData("cell" + (loop + 1).ToString(), EmptyCell, null);
                     GameBoardModel.SetMeshEffectParameter("cell" + (loop + 1).ToString(), "gReliefTexture", EmptyCell_n);
                 }
                 else
                 {
                     GameBoardModel.SetMeshEffectParameter("cell" + (loop + 1).ToString(), "gReliefTexture", EmptyCell2_n);
-                    CursorModel.SetCustomMeshData("cell" + (loop + 1).ToString(), EmptyCell2, null);
+                    GameBoardModel.SetCustomMeshData("cell" + (loop + 1).ToString(), EmptyCell2, null);
                 }
             }
             GameBoardModel.SetMeshEffect("board_bottom", "NVIDIA-ReliefMapping");
@@ -962,7 +962,7 @@ namespace Duodecad
                         else
                         {
                             HS_Text.AddText(LocalLanguage.PlayerLostGame, (MainGfxDevice.Viewport.Width / 2), 120, Color.White, HS_Text.TEXT_ALIGN.ALIGN_CENTER);
-                            if (NetworkHandler.LostCardsReceived)
+                            if (NetworkHandler.LostCardsReceived || Rules.GameRule_TradeAll || Rules.GameRule_TradeDirect)
                             {
                                 HS_Text.AddText(LocalLanguage.PlayerLostCards, (MainGfxDevice.Viewport.Width / 2), 165, Color.White, HS_Text.TEXT_ALIGN.ALIGN_CENTER);
                                 for (indx = 0; indx < CardStrings.Count; indx++)
