@@ -192,7 +192,7 @@ namespace Duodecad
 
         private bool UseBloom = true;
 
-        System.Collections.Generic.List<CustomDeckInfo> CustomCardDecks;
+        System.Collections.Generic.List<CustomDeckInfo> CustomCardDecks = new System.Collections.Generic.List<CustomDeckInfo>();
 
         public int GetCustomDeckCount()
         {
@@ -380,20 +380,19 @@ namespace Duodecad
         }
 
         /// <summary>
-        /// The path is checked and deleted through System.IO.File, not through the opened
-        /// container.
+        /// The path is checked and deleted through the opened container.
         /// </summary>
         public void KillProfile(string Path, StorageDevice StorageDevice)
         {
             StorageContainer dc = HS_Utilities.OpenContainer(StorageDevice, "Duodecad");
 
-            if (!System.IO.File.Exists(Path))
+            if (!dc.FileExists(Path))
             {
                 dc.Dispose();
                 return;
             }
 
-            System.IO.File.Delete(Path);
+            dc.DeleteFile(Path);
             dc.Dispose();
         }
 
@@ -401,10 +400,11 @@ namespace Duodecad
         {
             System.IO.Stream stream = null;
             System.IO.BinaryReader reader = null;
+            StorageContainer dc = null;
 
             try
             {
-                StorageContainer dc = HS_Utilities.OpenContainer(StorageDevice, "Duodecad");
+                dc = HS_Utilities.OpenContainer(StorageDevice, "Duodecad");
                 
                 if (!dc.FileExists(Path))
                 {
@@ -583,6 +583,8 @@ namespace Duodecad
                     stream.Close();
                 if(reader != null)
                     reader.Close();
+                if(dc != null)
+                    dc.Dispose();
                 // Errors are reported through the blocking dialog rather than thrown, so callers
                 // always return normally.
                 SystemVars.g_DialogText = "ERR.1d: " + e.Message;
@@ -598,10 +600,11 @@ namespace Duodecad
             System.IO.BinaryWriter writer = null;
             string Path = "";
             bool ProblemsLoading = false;
+            StorageContainer dc = null;
 
             try
             {
-                StorageContainer dc = HS_Utilities.OpenContainer(StorageDevice, "Duodecad");
+                dc = HS_Utilities.OpenContainer(StorageDevice, "Duodecad");
                 
                 Path = FileName;
 
@@ -701,9 +704,6 @@ namespace Duodecad
 
                 // Deck file format version 1: count, then per deck the name and six card names.
                 writer.Write(1); //deck file version. incase of increment
-                // CustomCardDecks is null until NewProfile, a deck load or UpdateCustomCardDeck
-                // sets it; writing its count otherwise throws into the catch after the main file
-                // is complete.
                 writer.Write(this.CustomCardDecks.Count);
                 for (int i = 0; i < CustomCardDecks.Count; i++)
                 {
@@ -729,6 +729,8 @@ namespace Duodecad
                     stream.Close();
                 if (writer != null)
                     writer.Close();
+                if (dc != null)
+                    dc.Dispose();
                 SystemVars.g_DialogText = "ERR.1c: " + e.Message;
                 SystemVars.g_BlockingDialogShow = true;
                 ProblemsLoading = true;

@@ -36,5 +36,45 @@ namespace Duodecad.Tests
             Assert.Equal(0, loaded.GetCustomDeckCount());
             Assert.False(SystemVars.g_BlockingDialogShow);
         }
+
+        static StorageDevice NewDevice(out string root)
+        {
+            root = Path.Combine(Path.GetTempPath(), "duodecad-test-" + Guid.NewGuid());
+            Environment.SetEnvironmentVariable("DUODECAD_STORAGE", root);
+            return StorageDevice.EndShowSelector(StorageDevice.BeginShowSelector(PlayerIndex.One, null, null));
+        }
+
+        [Fact]
+        public void AProfileLoadedWithoutItsDeckFileIsSavedWhole()
+        {
+            string root;
+            StorageDevice device = NewDevice(out root);
+            DuoProfile saved = new DuoProfile();
+            saved.NewProfile("Tester");
+            saved.SaveProfile("Tester", device);
+            File.Delete(Path.Combine(root, "Duodecad", "Testercdeck.bin"));
+
+            DuoProfile loaded = new DuoProfile();
+            loaded.LoadProfile("Tester", "Failsafe", device, false);
+            // The missing deck file is reported; the profile saved again writes an empty deck list.
+            SystemVars.g_BlockingDialogShow = false;
+            loaded.SaveProfile("Tester", device);
+            Assert.False(SystemVars.g_BlockingDialogShow);
+            new DuoProfile().LoadProfile("Tester", "Failsafe", device, false);
+            Assert.False(SystemVars.g_BlockingDialogShow);
+        }
+
+        [Fact]
+        public void KillProfileDeletesTheSavedProfile()
+        {
+            string root;
+            StorageDevice device = NewDevice(out root);
+            DuoProfile saved = new DuoProfile();
+            saved.NewProfile("Tester");
+            saved.SaveProfile("Tester", device);
+
+            saved.KillProfile("Tester", device);
+            Assert.False(File.Exists(Path.Combine(root, "Duodecad", "Tester")));
+        }
     }
 }
