@@ -101,16 +101,14 @@ namespace Duodecad
                 {
                     try
                     {
-                        // The selector is opened only when the Guide is closed, but
-                        // GettingStorageDevice is still set, so the next frame polls a result left
-                        // over from an earlier request or throws on a null one and falls into the
-                        // catch below.
+                        // The selector is opened only when the Guide is closed, and only then is
+                        // its result polled; otherwise a later call opens it.
                         if (Guide.IsVisible == false)
                         {
                             StorageBrowserResult =
                                 StorageDevice.BeginShowSelector(SystemVars.g_PlayerOneIndex, null, null);
+                            GettingStorageDevice = true;
                         }
-                        GettingStorageDevice = true;
                     }
                     catch (Exception E)
                     {
@@ -173,8 +171,8 @@ namespace Duodecad
                         {
                             StorageBrowserResult =
                                 StorageDevice.BeginShowSelector(SystemVars.g_PlayerTwoIndex, null, null);
+                            GettingStorageDevice2 = true;
                         }
-                        GettingStorageDevice2 = true;
                     }
                     catch (Exception E)
                     {
@@ -301,9 +299,8 @@ namespace Duodecad
 
         void LoadThread()
         {
-            // Loading is set here on the worker thread, not before Start, so Update may see
-            // Loading still false for a frame or two after StartLoad is cleared and fall through
-            // to the menu code.
+            // Update sets Loading before it starts this thread, so it never falls through to the
+            // menu code before the thread has run.
             Loading = true;
             LoadStatus = "Initialising Particle Engine..";
             SystemVars.g_ParticleSystem = new HS_Particle3D(SystemVars.g_GlobalTime, MainCamera);
@@ -457,9 +454,17 @@ namespace Duodecad
                      }
                      catch
                      {
+                         // A container that cannot be opened or checked is not a missing file:
+                         // the device is chosen again, so no new profile replaces a saved one.
+                         if (Container != null)
+                         {
+                             Container.Dispose();
+                         }
+                         NeedStorageDevice = true;
+                         SystemVars.g_DialogText = "Lost connection to storage device.  Did you pull it out? ..";
+                         SystemVars.g_BlockingDialogShow = true;
+                         return;
                      }
-                     // Any exception while opening or checking the container is treated as a
-                     // missing file, so a new profile is created in its place.
                      if (ProfileFound == false)
                      {
                          if (Container != null)
@@ -550,6 +555,14 @@ namespace Duodecad
                  }
                  catch
                  {
+                     if (Container != null)
+                     {
+                         Container.Dispose();
+                     }
+                     NeedStorageDevice2 = true;
+                     SystemVars.g_DialogText = "Lost connection to storage device.  Did you pull it out? ..";
+                     SystemVars.g_BlockingDialogShow = true;
+                     return;
                  }
                   if (ProfileFound == false)
                   {
@@ -671,9 +684,8 @@ namespace Duodecad
         /// <param name="gameTime">Provides a snapshot of timing values.</param>
         protected override void Update(GameTime gameTime)
         {
-            // Milliseconds is only the millisecond component of the elapsed TimeSpan, so a frame
-            // longer than one second wraps; a 1.25 s frame gives 250, not 1250.
-            SystemVars.g_ElapsedTime = (float)gameTime.ElapsedGameTime.Milliseconds;
+            // Whole milliseconds of the elapsed TimeSpan; a 1.25 s frame gives 1250.
+            SystemVars.g_ElapsedTime = (int)gameTime.ElapsedGameTime.TotalMilliseconds;
             SystemVars.g_GlobalTime = gameTime;
 
             if (DisplayingSplash)
@@ -717,6 +729,7 @@ namespace Duodecad
                     // the audio engine keeps updating while effects, textures and card models are
                     // cached.
                     Thread t1 = new Thread(new ThreadStart(LoadThread));
+                    Loading = true;
                     t1.Start();
                     StartLoad = false;
                 }

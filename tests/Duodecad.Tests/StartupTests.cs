@@ -46,5 +46,35 @@ namespace Duodecad.Tests
                 Assert.True(File.Exists(Path.Combine(storage, "Duodecad", "Tester")));
             }
         }
+
+        [Fact]
+        public void AContainerThatCannotBeOpenedMakesNoNewProfile()
+        {
+            string storage = Path.Combine(Path.GetTempPath(), "duodecad-" + System.Guid.NewGuid());
+            string container = Path.Combine(storage, "Duodecad");
+            Directory.CreateDirectory(storage);
+            File.WriteAllText(container, "");
+            using (GameHarness game = new GameHarness(storage))
+            {
+                game.WaitForLoading();
+                game.Frames(30);
+                game.Press(Keys.Enter, 60);
+                Assert.Null(SystemVars.g_PlayerOneProfile);
+                Assert.True(SystemVars.g_BlockingDialogShow);
+
+                // Once the container opens, choosing the device again makes the new profile.
+                File.Delete(container);
+                game.Press(Keys.Space, 30);
+                game.StartToMainMenu();
+
+                // Player two's container fails the same way.
+                Directory.Delete(container, true);
+                File.WriteAllText(container, "");
+                game.Press(Keys.NumPad0, 60);
+                Assert.Null(SystemVars.g_PlayerTwoProfile);
+                Assert.True(SystemVars.g_BlockingDialogShow);
+                File.Delete(container);
+            }
+        }
     }
 }
