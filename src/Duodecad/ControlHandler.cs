@@ -220,9 +220,8 @@ namespace Duodecad
             if (OldState[(int)PadIndex].IsButtonUp(DefButtonFour))
                 BtnButtonFour = GPState.IsButtonDown(DefButtonFour) ? true : false;
 
-            // Level-triggered, and it reads the right shoulder directly rather than through
-            // DefButtonShoulder.
-            BtnButtonShoulder = GPState.Buttons.RightShoulder == ButtonState.Pressed ? true : false;
+            // Level-triggered: true on every frame the shoulder button is held.
+            BtnButtonShoulder = GPState.IsButtonDown(DefButtonShoulder) ? true : false;
             
             if (OldState[(int)PadIndex].IsButtonUp(DefButtonStart))
                 BtnButtonStart = GPState.IsButtonDown(DefButtonStart) ? true : false;

@@ -344,7 +344,7 @@ namespace Duodecad
                 TextPanel.DrawString(font, text, new Vector2(x - 1, y - 1), Color.Black);
                 TextPanel.DrawString(font, text, new Vector2(x + 1, y + 1), Color.Black);
                 TextPanel.DrawString(font, text, new Vector2(x - 1, y + 1), Color.Black);
-                TextPanel.DrawString(font, text, new Vector2(x - 1, y + 1), Color.Black);
+                TextPanel.DrawString(font, text, new Vector2(x + 1, y - 1), Color.Black);
             }
             TextPanel.DrawString(font, text, new Vector2(x, y), colour);
             TextPanel.End();
@@ -389,11 +389,11 @@ namespace Duodecad
                             WidthTest++;
                         }
                     }
-                    else
+                    else if (TempText.Length > 1)
                     {
                         // With no space, the overflowing character is removed and read again on
-                        // the next line; a single character wider than the limit would repeat
-                        // forever.
+                        // the next line; a single character wider than the limit stays on a line
+                        // of its own.
                         TempText = TempText.Substring(0, TempText.Length - 1);
                         ReturnVal = ReturnVal + TempText + "\n";
                         TempText = "";

@@ -78,7 +78,9 @@ namespace Duodecad
                                 return INPUT_ACTIONS.ACTION_NULL;
                         }
 
-                        if (System.Environment.TickCount - nLastUpdate[(int)PadIndex] >= nRepeatRate)
+                        // Compared unsigned, so the delay still passes once the tick count has
+                        // wrapped negative.
+                        if ((uint)(System.Environment.TickCount - nLastUpdate[(int)PadIndex]) >= nRepeatRate)
                         {
                             if (GamePadInput.BtnButtonOne)
                             {
@@ -113,7 +115,7 @@ namespace Duodecad
                             if (GamePadInput.BtnButtonShoulder)
                                 return INPUT_ACTIONS.ACTION_BUTTON_SHOULDER;
 
-                            if (System.Environment.TickCount - nLastUpdate[(int)PadIndex] >= nRepeatRate)
+                            if ((uint)(System.Environment.TickCount - nLastUpdate[(int)PadIndex]) >= nRepeatRate)
                             {
                                 //Time elapsed, check for input...
                                 if (GamePadInput.BtnLeft || AnalogLeftX < -0.2f)
@@ -183,14 +185,16 @@ namespace Duodecad
                             !KeyboardInput.KeyButtonThree &&
                             !KeyboardInput.KeyButtonStart)
                         {
-                            // A held shoulder key alone still falls through to the timed checks
-                            // below, where it is throttled like the other keys.
-                            nLastUpdate[(int)PadIndex] = 0;
+                            // A held shoulder key alone keeps its timer and falls through to the
+                            // timed checks below, where it is throttled like the other keys.
                             if (!KeyboardInput.KeyButtonShoulder)
+                            {
+                                nLastUpdate[(int)PadIndex] = 0;
                                 return INPUT_ACTIONS.ACTION_NULL;
+                            }
                         }
 
-                        if (System.Environment.TickCount - nLastUpdate[(int)PadIndex] >= nRepeatRate)
+                        if ((uint)(System.Environment.TickCount - nLastUpdate[(int)PadIndex]) >= nRepeatRate)
                         {
                             // Priority order: arrows first, then buttons one, two, three, start,
                             // then shoulder.

@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Threading.Tasks;
 using Duodecad;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -74,6 +77,31 @@ namespace Duodecad.Tests
                 Assert.Null(SystemVars.g_PlayerTwoProfile);
                 Assert.True(SystemVars.g_BlockingDialogShow);
                 File.Delete(container);
+            }
+        }
+
+        [Fact]
+        public void TextIsWrappedToAWidthNarrowerThanOneCharacter()
+        {
+            using (GameHarness game = new GameHarness())
+            {
+                HS_Text.SetTextFont(HS_Text.MenuSmallFont);
+                Task<string> wrap = Task.Run(() => HS_Text.WrapTextToWidth("ab", 1));
+                Assert.True(wrap.Wait(10000), "the wrap did not return");
+                Assert.Equal("a\nb", wrap.Result);
+            }
+        }
+
+        [Fact]
+        public void AHeldShoulderKeyRepeatsAtTheRepeatRate()
+        {
+            using (GameHarness game = new GameHarness())
+            {
+                InputHandler keyboard = new InputHandler(INPUT_TYPE.INPUT_KEYBOARD);
+                keyboard.nRepeatRate = 1000;
+                GameHarness.Get<List<Keys>>(typeof(Keyboard), "_keys").Add(Keys.W);
+                Assert.Equal(INPUT_ACTIONS.ACTION_BUTTON_SHOULDER, keyboard.GetInput(PlayerIndex.One));
+                Assert.Equal(INPUT_ACTIONS.ACTION_NULL, keyboard.GetInput(PlayerIndex.One));
             }
         }
     }
