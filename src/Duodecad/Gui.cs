@@ -22,9 +22,10 @@ namespace Duodecad
 
         public static void InitGui()
         {
-			// This texture is replaced immediately by the loaded asset on the next line, so only
-			// the loaded content is ever used.
+			// This texture is replaced immediately by the loaded asset on the next line, so it is
+			// released first and only the loaded content is ever used.
 			BlueTex = new Texture2D(SystemVars.g_MainDevice.GraphicsDevice, 20, 20); // Create a blue texture, big more than 12X12 to see the colour
+			BlueTex.Dispose();
 			BlueTex = SystemVars.g_MainContentManager.Load<Texture2D>("DATA_2D\\Blue");
             DiagBG = SystemVars.g_MainContentManager.Load<Texture2D>("DATA_2D\\DialogX");
 

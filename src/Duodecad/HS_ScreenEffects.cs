@@ -254,6 +254,9 @@ namespace Duodecad
             {
                 LastDisplay = (int)SystemVars.g_GlobalTime.TotalGameTime.TotalSeconds;
                 Displaying = true;
+                // The position is set now too, as this frame's draw already shows the notice.
+                x = (SystemVars.g_MainDevice.GraphicsDevice.Viewport.Width / 2) - (DialogBackground.Width / 2) + ScrollOffsetX;
+                y = SystemVars.g_MainDevice.GraphicsDevice.Viewport.Height - DialogBackground.Height - SystemVars.g_VertClipArea;
             }
         }
     }

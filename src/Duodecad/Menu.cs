@@ -389,9 +389,9 @@ namespace Duodecad
                                 }
                                 else
                                 {
-                                    // Indexes SignedInGamers by player one's index, which assumes
-                                    // that gamer is signed in at this point.
-                                    if ( !Gamer.SignedInGamers[SystemVars.g_PlayerOneIndex].Privileges.AllowOnlineSessions )
+                                    // Player one's index may hold no signed-in gamer (the profile
+                                    // override), who has no privileges either.
+                                    if ( ( Gamer.SignedInGamers[SystemVars.g_PlayerOneIndex] == null ) || !Gamer.SignedInGamers[SystemVars.g_PlayerOneIndex].Privileges.AllowOnlineSessions )
                                     {
                                         SystemVars.g_DialogText = "You do not have the required privileges to use network mode.  Do you have an Xbox LIVE Gold subscription?";
                                         SystemVars.g_BlockingDialogShow = true;

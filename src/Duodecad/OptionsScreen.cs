@@ -272,7 +272,7 @@ public OPTIONS_SCREEN_RETURN_TYPES Process(INPUT_ACTIONS Input, InputHandler Inp
                 // Brightness repeats faster while left or right is held. Once the stick is
                 // released the rate falls back to 185.
                 Input_H.nRepeatRate = 5;
-                SystemVars.g_MenuBrightnessRGB -= 0.01f;
+                SystemVars.g_MenuBrightnessRGB = Math.Max(SystemVars.g_MenuBrightnessRGB - 0.01f, 0.0f);
                 // The shader parameter must be pushed on each change, since DrawScreen only
                 // applies the effect pass and never sets the value itself.
                 SystemVars.g_BrightnessEffect.Parameters["BrightnessPercent"].SetValue(SystemVars.g_MenuBrightnessRGB);
@@ -280,7 +280,7 @@ public OPTIONS_SCREEN_RETURN_TYPES Process(INPUT_ACTIONS Input, InputHandler Inp
             else if( Input == INPUT_ACTIONS.ACTION_RIGHT )
             {
                 Input_H.nRepeatRate = 5;
-                SystemVars.g_MenuBrightnessRGB += 0.01f;
+                SystemVars.g_MenuBrightnessRGB = Math.Min(SystemVars.g_MenuBrightnessRGB + 0.01f, 1.0f);
                 SystemVars.g_BrightnessEffect.Parameters["BrightnessPercent"].SetValue(SystemVars.g_MenuBrightnessRGB);
             }
             else
