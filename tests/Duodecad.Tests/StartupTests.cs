@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Threading.Tasks;
 using Duodecad;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -44,6 +47,61 @@ namespace Duodecad.Tests
                 second.Choose(1);
                 second.WaitFor(() => second.Exiting, "the game to exit", 600);
                 Assert.True(File.Exists(Path.Combine(storage, "Duodecad", "Tester")));
+            }
+        }
+
+        [Fact]
+        public void AContainerThatCannotBeOpenedMakesNoNewProfile()
+        {
+            string storage = Path.Combine(Path.GetTempPath(), "duodecad-" + System.Guid.NewGuid());
+            string container = Path.Combine(storage, "Duodecad");
+            Directory.CreateDirectory(storage);
+            File.WriteAllText(container, "");
+            using (GameHarness game = new GameHarness(storage))
+            {
+                game.WaitForLoading();
+                game.Frames(30);
+                game.Press(Keys.Enter, 60);
+                Assert.Null(SystemVars.g_PlayerOneProfile);
+                Assert.True(SystemVars.g_BlockingDialogShow);
+
+                // Once the container opens, choosing the device again makes the new profile.
+                File.Delete(container);
+                game.Press(Keys.Space, 30);
+                game.StartToMainMenu();
+
+                // Player two's container fails the same way.
+                Directory.Delete(container, true);
+                File.WriteAllText(container, "");
+                game.Press(Keys.NumPad0, 60);
+                Assert.Null(SystemVars.g_PlayerTwoProfile);
+                Assert.True(SystemVars.g_BlockingDialogShow);
+                File.Delete(container);
+            }
+        }
+
+        [Fact]
+        public void TextIsWrappedToAWidthNarrowerThanOneCharacter()
+        {
+            using (GameHarness game = new GameHarness())
+            {
+                HS_Text.SetTextFont(HS_Text.MenuSmallFont);
+                Task<string> wrap = Task.Run(() => HS_Text.WrapTextToWidth("ab", 1));
+                Assert.True(wrap.Wait(10000), "the wrap did not return");
+                Assert.Equal("a\nb", wrap.Result);
+            }
+        }
+
+        [Fact]
+        public void AHeldShoulderKeyRepeatsAtTheRepeatRate()
+        {
+            using (GameHarness game = new GameHarness())
+            {
+                InputHandler keyboard = new InputHandler(INPUT_TYPE.INPUT_KEYBOARD);
+                keyboard.nRepeatRate = 1000;
+                GameHarness.Get<List<Keys>>(typeof(Keyboard), "_keys").Add(Keys.W);
+                Assert.Equal(INPUT_ACTIONS.ACTION_BUTTON_SHOULDER, keyboard.GetInput(PlayerIndex.One));
+                Assert.Equal(INPUT_ACTIONS.ACTION_NULL, keyboard.GetInput(PlayerIndex.One));
             }
         }
     }
