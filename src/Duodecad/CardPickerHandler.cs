@@ -120,6 +120,9 @@ namespace Duodecad {
 
             PickerCamera = new SyvoNia.HS_Camera();
 
+            if (SpriteRender != null) {
+                SpriteRender.Dispose();
+            }
             SpriteRender = new SpriteBatch(SystemVars.g_MainDevice.GraphicsDevice);
 
             //Content Loading
@@ -155,7 +158,7 @@ namespace Duodecad {
             // Player 1's owned cards feed the picker for player ID 1 or in hotseat; otherwise
             // player 2's owned cards are used. Each owned card is looked up by name to read its
             // border level before it is admitted.
-            if (PlayerID == 1 || GameMode == CardGame.GAME_MODES.HOTSEAT) { //Player 1
+            if (PlayerID == 1 || Mode == CardGame.GAME_MODES.HOTSEAT) { //Player 1
                 for (int i = 0; i < SystemVars.g_PlayerOneProfile.TotalOwnedCards(); ++i) {
                     CurrentCard = DeckHandler.GetCardByName(SystemVars.g_PlayerOneProfile.GetCardFromIndex(i));
 
@@ -167,7 +170,7 @@ namespace Duodecad {
                 for (int i = 0; i < SystemVars.g_PlayerTwoProfile.TotalOwnedCards(); ++i) {
                     CurrentCard = DeckHandler.GetCardByName(SystemVars.g_PlayerTwoProfile.GetCardFromIndex(i));
 
-                    if ((int)CurrentCard.CardBorder <= SystemVars.g_MaxCardLevel) {
+                    if ((int)CurrentCard.CardBorder < SystemVars.g_MaxCardLevel) {
                         PlayerCardPicker.AddCard(SystemVars.g_PlayerTwoProfile.GetCardFromIndex(i));
                     }
                 }
@@ -458,9 +461,9 @@ namespace Duodecad {
             
             #endregion
 
-            if (UpdateCard) {
-                // Reloads the preview for the entry under the highlight. It always reads
-                // AvailiableCards, even while custom decks are shown.
+            if (UpdateCard && ShowCustom == false) {
+                // Reloads the preview for the entry under the highlight. Custom deck view shows
+                // no preview, so its scroll never indexes AvailiableCards.
                 CurrentCard = DeckHandler.GetCardByName(PlayerCardPicker.AvailiableCards[PickCardsSelected + PickCardsScroll].CardName);
 
                 string CurrCard = CurrentCard.CardTexture.Substring(0, CurrentCard.CardTexture.Length - 4);

@@ -189,11 +189,25 @@ namespace Duodecad.Tests
                     g.Press(Keys.Space, 30);
                 DuoProfile p1 = SystemVars.g_PlayerOneProfile, p2 = SystemVars.g_PlayerTwoProfile;
                 Assert.Equal("Second", p2.GetGamerTag());
+                // A level 4 card for player two, above the level limit set below.
+                GameCard gold = SystemVars.g_MainCardDeck.AllCards.First(c => c.CardBorder == CARD_BORDERS.GOLD);
+                SystemVars.g_CardOverlay.DisableOverlay();
+                p2.StorePlayerCard(gold);
+                SystemVars.g_CardOverlay.EnableOverlay();
                 int owned1 = p1.TotalOwnedCards(), owned2 = p2.TotalOwnedCards();
-                // Trade row: None → Direct (left).
-                StartMatch(g, 2, Keys.Down, Keys.Left);
+                // Level row: no limit → 3 (left nine times); trade row: None → Direct (left).
+                StartMatch(g, 2, Enumerable.Repeat(Keys.Left, 9).Concat(new[] { Keys.Down, Keys.Left }).ToArray());
+                Assert.Equal(3, SystemVars.g_MaxCardLevel);
                 Assert.True(Engine(g).Rules.GameRule_TradeDirect);
                 PickSix(g, PadOne, CardGame.CARD_GAME_STATES.WAITING_FOR_PLAYERS);
+                // Player two backs out (B), player one picks again; player two is then offered
+                // player two's own cards within the limit.
+                g.Press(Keys.Decimal, 3);
+                Assert.Equal(CardGame.CARD_GAME_STATES.PICK_CARDS, Engine(g).CurrentState);
+                PickSix(g, PadOne, CardGame.CARD_GAME_STATES.WAITING_FOR_PLAYERS);
+                CardPicker offered = GameHarness.Get<CardPicker>(GameHarness.Get<object>(Engine(g), "PlayerCardPicker"), "PlayerCardPicker");
+                Assert.Equal(Enumerable.Range(0, owned2).Select(i => p2.GetCardFromIndex(i)).Where(n => n != gold.CardName).OrderBy(n => n),
+                    offered.AvailiableCards.SelectMany(c => Enumerable.Repeat(c.CardName, c.CardCount)).OrderBy(n => n));
                 PickSix(g, PadTwo, CardGame.CARD_GAME_STATES.IN_GAME);
                 CardGame e = Engine(g);
                 string[] deck1 = e.PlayerOneDeck.Select(c => c.CardName).ToArray(), deck2 = e.PlayerTwoDeck.Select(c => c.CardName).ToArray();

@@ -188,6 +188,13 @@ namespace Duodecad.Tests
                 DuoProfile profile = SystemVars.g_PlayerOneProfile;
                 Assert.Equal(12, profile.GetCustomDeckCount());
                 Assert.Equal(mine, Enumerable.Range(0, 6).Select(i => profile.GetCustomCardDeck(11).GetCardName(i)));
+                // Eight more, so that the deck list is longer than the owned cards.
+                for (int i = 12; i < 20; i++)
+                {
+                    CustomDeckInfo deck = new CustomDeckInfo();
+                    deck.SetDeckName("Deck " + i);
+                    profile.UpdateCustomCardDeck(deck);
+                }
 
                 Open(game, 0, Menu.MENU_SCREENS.MENU_NEW);
                 Open(game, 0, Menu.MENU_SCREENS.MENU_GAME_SETUP);
@@ -195,6 +202,9 @@ namespace Duodecad.Tests
                 CardGame match = game.Field<CardGame>("CardEngine");
                 game.WaitFor(() => match.CurrentState == CardGame.CARD_GAME_STATES.PICK_CARDS, "the card picker");
                 game.Press(Keys.Space);
+                // Right jumps to the end of the deck list and left back to its top.
+                game.Press(Keys.Right);
+                game.Press(Keys.Left);
                 for (int i = 0; i < 11; i++) game.Press(Keys.Down, 1);
                 game.Press(Keys.Enter);
                 Assert.Equal(mine, GameHarness.Get<GameCard[]>(match, "PlayerOneDeck").Select(c => c.CardName));
