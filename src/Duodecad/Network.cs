@@ -348,7 +348,7 @@ namespace Duodecad
                 HostFailed = true;
                 return false;
             }
-            return false;
+            return true;
         }
 
         public void FindNetworkGames()
@@ -711,7 +711,7 @@ namespace Duodecad
             }
             catch (Exception)
             {
-                return true;
+                return false;
             }
             return true;
         }
@@ -754,7 +754,7 @@ namespace Duodecad
                     return false;
                 }
             }
-            catch { }
+            catch { return false; }
             return true;
         }
 
@@ -784,7 +784,7 @@ namespace Duodecad
                     return false;
                 }
             }
-            catch { }
+            catch { return false; }
             return true;
         }
 
@@ -1482,6 +1482,10 @@ namespace Duodecad
             if (LobbySelectedIndex < 0)
             {
                 LobbySelectedIndex = 0;
+            }
+            if (LobbyScrollOffset > FoundGames.Count - MaxLobbyDrawSize)
+            {
+                LobbyScrollOffset = FoundGames.Count - MaxLobbyDrawSize;
             }
             if (LobbyScrollOffset < 0)
             {
