@@ -292,7 +292,7 @@ namespace Duodecad
                 {
                     SelectedIndex--;
                 }
-                else
+                else if( SelectedCollum == 1 )
                 {
                     ScrollIndex--;
                 }

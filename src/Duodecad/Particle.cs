@@ -312,7 +312,7 @@ namespace Duodecad
         /// </summary>
         public void Draw()
         {
-            if (ParticleObject != null)
+            if (ParticleObject != null && !Dead)
             {
                 ParticleObject.DrawObject();
             }

@@ -56,6 +56,10 @@ namespace Duodecad
             // two's.
             this.PlayerID = PlayerIndex;
 
+            if (SpriteRender != null)
+            {
+                SpriteRender.Dispose();
+            }
             SpriteRender = new SpriteBatch(SystemVars.g_MainDevice.GraphicsDevice);
 
             this.CardObject = new HS_Object3D(Game1.graphics.GraphicsDevice, Game1.ContentMgr);          
