@@ -132,8 +132,10 @@ namespace Duodecad.Tests
                 int multiplier = won == 1 ? Currency.WinMultiplier : Currency.LoseMultiplier;
                 Assert.Equal(coins + e.RoundCurrencyP1 + e.RoundCurrencyP1 / multiplier, p1.GetCurrency());
                 Assert.All(aiCards, name => Assert.True(p1.HaveSeenCard(name)));
-                // Each card is seen once, however often it is met.
+                // Each card is seen once, however often it is met; a card that tops the
+                // collection up after a loss is seen too.
                 seen.UnionWith(aiCards);
+                seen.UnionWith(Enumerable.Range(0, p1.TotalOwnedCards()).Select(i => p1.GetCardFromIndex(i)));
                 Assert.Equal(seen.OrderBy(n => n, StringComparer.Ordinal), Seen(p1));
 
                 DuoProfile saved = GameHarness.Saved("Tester");
