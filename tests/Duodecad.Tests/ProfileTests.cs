@@ -37,21 +37,23 @@ namespace Duodecad.Tests
             Assert.False(SystemVars.g_BlockingDialogShow);
         }
 
-        static StorageDevice NewDevice(out string root)
+        /// <summary>A new device holding a saved new profile "Tester".</summary>
+        static StorageDevice SavedNewProfile(out string root)
         {
             root = Path.Combine(Path.GetTempPath(), "duodecad-test-" + Guid.NewGuid());
             Environment.SetEnvironmentVariable("DUODECAD_STORAGE", root);
-            return StorageDevice.EndShowSelector(StorageDevice.BeginShowSelector(PlayerIndex.One, null, null));
+            StorageDevice device = StorageDevice.EndShowSelector(StorageDevice.BeginShowSelector(PlayerIndex.One, null, null));
+            DuoProfile saved = new DuoProfile();
+            saved.NewProfile("Tester");
+            saved.SaveProfile("Tester", device);
+            return device;
         }
 
         [Fact]
         public void AProfileLoadedWithoutItsDeckFileIsSavedWhole()
         {
             string root;
-            StorageDevice device = NewDevice(out root);
-            DuoProfile saved = new DuoProfile();
-            saved.NewProfile("Tester");
-            saved.SaveProfile("Tester", device);
+            StorageDevice device = SavedNewProfile(out root);
             File.Delete(Path.Combine(root, "Duodecad", "Testercdeck.bin"));
 
             DuoProfile loaded = new DuoProfile();
@@ -68,12 +70,8 @@ namespace Duodecad.Tests
         public void KillProfileDeletesTheSavedProfile()
         {
             string root;
-            StorageDevice device = NewDevice(out root);
-            DuoProfile saved = new DuoProfile();
-            saved.NewProfile("Tester");
-            saved.SaveProfile("Tester", device);
-
-            saved.KillProfile("Tester", device);
+            StorageDevice device = SavedNewProfile(out root);
+            new DuoProfile().KillProfile("Tester", device);
             Assert.False(File.Exists(Path.Combine(root, "Duodecad", "Tester")));
         }
     }
