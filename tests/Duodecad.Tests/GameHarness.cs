@@ -19,7 +19,7 @@ namespace Duodecad.Tests
     sealed class GameHarness : IDisposable
     {
         /// <summary>The keys held down, as the game's window reports them.</summary>
-        static List<Keys> PressedKeys
+        public static List<Keys> PressedKeys
         {
             get { return (List<Keys>)typeof(Keyboard).GetField("_keys", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null); }
         }

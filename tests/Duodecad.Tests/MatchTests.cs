@@ -21,6 +21,12 @@ namespace Duodecad.Tests
             o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).SetValue(o, value);
         }
 
+        /// <summary>The names a picker offers, one a card, in order.</summary>
+        public static IEnumerable<string> Offered(CardPicker picker)
+        {
+            return picker.AvailiableCards.SelectMany(c => Enumerable.Repeat(c.CardName, c.CardCount)).OrderBy(n => n);
+        }
+
         /// <summary>The pad keys of one player: A, up, down, left, right.</summary>
         static readonly Keys[] PadOne = { Keys.Enter, Keys.Up, Keys.Down, Keys.Left, Keys.Right };
         static readonly Keys[] PadTwo = { Keys.NumPad0, Keys.NumPad8, Keys.NumPad2, Keys.NumPad4, Keys.NumPad6 };
@@ -209,7 +215,7 @@ namespace Duodecad.Tests
                 PickSix(g, PadOne, CardGame.CARD_GAME_STATES.WAITING_FOR_PLAYERS);
                 CardPicker offered = GameHarness.Get<CardPicker>(GameHarness.Get<object>(Engine(g), "PlayerCardPicker"), "PlayerCardPicker");
                 Assert.Equal(Enumerable.Range(0, owned2).Select(i => p2.GetCardFromIndex(i)).Where(n => n != gold.CardName).OrderBy(n => n),
-                    offered.AvailiableCards.SelectMany(c => Enumerable.Repeat(c.CardName, c.CardCount)).OrderBy(n => n));
+                    Offered(offered));
                 PickSix(g, PadTwo, CardGame.CARD_GAME_STATES.IN_GAME);
                 CardGame e = Engine(g);
                 string[] deck1 = e.PlayerOneDeck.Select(c => c.CardName).ToArray(), deck2 = e.PlayerTwoDeck.Select(c => c.CardName).ToArray();

@@ -268,7 +268,7 @@ namespace Duodecad.Tests
                 EndWith(CardGame.GAME_MODES.HOTSEAT_2, 4, r => { r.GameRule_TradeNone = false; r.GameRule_TradeOne = true; }, 10);
                 object dialog = GameHarness.Get<object>(e, "ChooseWinningsDialog");
                 CardPicker prizes = GameHarness.Get<CardPicker>(dialog, "AvailiableCards");
-                Assert.Equal(e.PlayerOneDeck.Select(c => c.CardName).OrderBy(n => n), prizes.AvailiableCards.SelectMany(c => Enumerable.Repeat(c.CardName, c.CardCount)).OrderBy(n => n));
+                Assert.Equal(e.PlayerOneDeck.Select(c => c.CardName).OrderBy(n => n), MatchTests.Offered(prizes));
                 Assert.Equal(1, p2.GetGamesWon());
                 Assert.Equal(100 * Currency.LoseMultiplier + 10 * Currency.WinMultiplier, p2.GetCurrency());
 

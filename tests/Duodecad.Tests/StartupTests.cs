@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using Duodecad;
@@ -99,7 +98,7 @@ namespace Duodecad.Tests
             {
                 InputHandler keyboard = new InputHandler(INPUT_TYPE.INPUT_KEYBOARD);
                 keyboard.nRepeatRate = 1000;
-                GameHarness.Get<List<Keys>>(typeof(Keyboard), "_keys").Add(Keys.W);
+                GameHarness.PressedKeys.Add(Keys.W);
                 Assert.Equal(INPUT_ACTIONS.ACTION_BUTTON_SHOULDER, keyboard.GetInput(PlayerIndex.One));
                 Assert.Equal(INPUT_ACTIONS.ACTION_NULL, keyboard.GetInput(PlayerIndex.One));
             }
