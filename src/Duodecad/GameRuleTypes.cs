@@ -42,23 +42,22 @@ namespace Duodecad
     };
 
     //Rules for swapping cards in game
+    /// <summary>
+    /// Values start at 1, so 0 names no trade rule.
+    /// </summary>
     public enum TRADE_RULES_ID
     {
-        /// <summary>
-        /// The comment under each member describes the member above it. Values start at 1, so 0
-        /// names no trade rule.
-        /// </summary>
-        GameRule_TradeNone = 1,
         //No trade rule, card stays with original owner
-        GameRule_TradeOne = 2,
+        GameRule_TradeNone = 1,
         //Only carry over the winning card
-        GameRule_TradeDifference = 3,
+        GameRule_TradeOne = 2,
         //Difference between grid item and turn card is transfered to the other player
-        GameRule_TradeAll = 4,
+        GameRule_TradeDifference = 3,
         //All cards flipped to opponent player
-        GameRule_TradeRandom = 5,
+        GameRule_TradeAll = 4,
         //Random card of the cards that are flipped are transfered to other player
-        GameRule_TradeDirect = 6
+        GameRule_TradeRandom = 5,
         //Direct Battle is the closest thing Duodecad has to a default ruleset without rules.
+        GameRule_TradeDirect = 6
     }
 }
