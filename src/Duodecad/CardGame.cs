@@ -3385,8 +3385,8 @@ namespace Duodecad
             // card.
             if (CardCounter >= 2)	//Start all wanted bonuses.
             {
-                int completor = 0;
-                Boolean Check1 = false, Check2 = false, Check3 = false, Check4 = false;
+                int MatchCount = 0;
+                Boolean MatchEast = false, MatchSouth = false, MatchNorth = false, MatchWest = false;
                 if (Rules.GameRule_Plus)	//Start plus rule code.
                 {
                     // Each slot holds the sum of a touching edge pair, or -1 when that side has no
@@ -3453,19 +3453,19 @@ namespace Duodecad
                     {
                         PointsIncrement = PointsIncrement + Currency.PLUS_WORTH;
                         if (Plus[0].Paired == true)
-                            Check3 = true;
+                            MatchNorth = true;
                         if (Plus[1].Paired == true)
-                            Check1 = true;
+                            MatchEast = true;
                         if (Plus[2].Paired == true)
-                            Check2 = true;
+                            MatchSouth = true;
                         if (Plus[3].Paired == true)
-                            Check4 = true;
+                            MatchWest = true;
 
                         CaptureTurn = true;
                         CommentryHandler.AddMessage("Plus!");
                         // The booleans are passed in the parameter order north, south, west, east.
-                        // Check3 is the y-1 side, Check2 is y+1, Check4 is x-1 and Check1 is x+1.
-                        DoSpecialCapture(Check3, Check2, Check4, Check1, RootPlayer, x, y);
+                        // MatchNorth is the y-1 side, MatchSouth y+1, MatchWest x-1 and MatchEast x+1.
+                        DoSpecialCapture(MatchNorth, MatchSouth, MatchWest, MatchEast, RootPlayer, x, y);
 
                     }
 
@@ -3473,103 +3473,103 @@ namespace Duodecad
                 }	// End plus rule code.
                 if (Rules.GameRule_Same)	//Same rule start code.
                 {
-                    Check1 = false;
-                    Check3 = false;
-                    Check2 = false;
-                    Check4 = false;
-                    completor = 0;
+                    MatchEast = false;
+                    MatchNorth = false;
+                    MatchSouth = false;
+                    MatchWest = false;
+                    MatchCount = 0;
                     if (CardSouth != null)
                     {
                         if (CardSouth.SouthValue == CurrentCard.NorthValue)
                         {
-                            Check3 = true;
-                            completor = completor + 1;
+                            MatchNorth = true;
+                            MatchCount = MatchCount + 1;
                         }
                     }
                     if (CardWest != null)
                     {
                         if (CardWest.EastValue == CurrentCard.WestValue)
                         {
-                            Check4 = true;
-                            completor = completor + 1;
+                            MatchWest = true;
+                            MatchCount = MatchCount + 1;
                         }
                     }
                     if (CardNorth != null)
                     {
                         if (CardNorth.NorthValue == CurrentCard.SouthValue)
                         {
-                            Check2 = true;
-                            completor = completor + 1;
+                            MatchSouth = true;
+                            MatchCount = MatchCount + 1;
                         }
                     }
                     if (CardEast != null)
                     {
                         if (CardEast.WestValue == CurrentCard.EastValue)
                         {
-                            Check1 = true;
-                            completor = completor + 1;
+                            MatchEast = true;
+                            MatchCount = MatchCount + 1;
                         }
                     }
 
                     // Same needs two or more sides whose touching edges are equal. Attack
                     // modifiers are not applied here.
-                    if (completor >= 2)
+                    if (MatchCount >= 2)
                     {
                         PointsIncrement = PointsIncrement + Currency.SAME_WORTH;
                         CaptureTurn = true;
                         CommentryHandler.AddMessage("Same!");
-                        DoSpecialCapture(Check3, Check2, Check4, Check1, RootPlayer, x, y);
+                        DoSpecialCapture(MatchNorth, MatchSouth, MatchWest, MatchEast, RootPlayer, x, y);
 
                     }
                 }	// Same rule end code.
                 if (Rules.GameRule_Lucky12)	// Lucky 12 code Start.
                 {
-                    Check1 = false;
-                    Check3 = false;
-                    Check2 = false;
-                    Check4 = false;
-                    completor = 0;
+                    MatchEast = false;
+                    MatchNorth = false;
+                    MatchSouth = false;
+                    MatchWest = false;
+                    MatchCount = 0;
                     if (CardSouth != null)
                     {
                         if (CardSouth.SouthValue + CurrentCard.NorthValue == 12)
                         {
-                            Check3 = true;
-                            completor = completor + 1;
+                            MatchNorth = true;
+                            MatchCount = MatchCount + 1;
                         }
                     }
                     if (CardWest != null)
                     {
                         if (CardWest.EastValue + CurrentCard.WestValue == 12)
                         {
-                            Check4 = true;
-                            completor = completor + 1;
+                            MatchWest = true;
+                            MatchCount = MatchCount + 1;
                         }
                     }
                     if (CardNorth != null)
                     {
                         if (CardNorth.NorthValue + CurrentCard.SouthValue == 12)
                         {
-                            Check2 = true;
-                            completor = completor + 1;
+                            MatchSouth = true;
+                            MatchCount = MatchCount + 1;
                         }
                     }
                     if (CardEast != null)
                     {
                         if (CardEast.WestValue + CurrentCard.EastValue == 12)
                         {
-                            Check1 = true;
-                            completor = completor + 1;
+                            MatchEast = true;
+                            MatchCount = MatchCount + 1;
                         }
                     }
 
                     // Lucky 12 needs two or more sides whose touching edges add up to exactly 12,
                     // for example 5 and 7 on one side and 3 and 9 on another.
-                    if (completor >= 2)
+                    if (MatchCount >= 2)
                     {
                         PointsIncrement = PointsIncrement + Currency.LUCKY12_WORTH;
                         CaptureTurn = true;
                         CommentryHandler.AddMessage("Lucky 12!");
-                        DoSpecialCapture(Check3, Check2, Check4, Check1, RootPlayer, x, y);
+                        DoSpecialCapture(MatchNorth, MatchSouth, MatchWest, MatchEast, RootPlayer, x, y);
 
                     }
                 }
