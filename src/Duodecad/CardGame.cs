@@ -3318,21 +3318,17 @@ namespace Duodecad
                     }
                 }
             }
-            // The y - 1 neighbour is held in CardSouth, yet it is compared with the placed card's
-            // NorthValue against its own SouthValue. The Plus, Same and Lucky 12 checks below use
-            // the same pairing, so any change to edge naming must be made in all four blocks
-            // together.
             if (y > 0)
             {
                 if (GameBoard[x, y - 1].Owner != RootPlayer)
                 {
-                    CardSouth = GetCardFromBoard(x, y - 1);
+                    CardNorth = GetCardFromBoard(x, y - 1);
                     Competitor = GetAttackModifier(x, y - 1);
                     GameBoard[x, y - 1].HighlightDebug = Color.Blue;
-                    if (CardSouth != null)
+                    if (CardNorth != null)
                     {
                         CardCounter++;
-                        if ((CurrentCard.NorthValue + AttackModifier) > CardSouth.SouthValue + Competitor)
+                        if ((CurrentCard.NorthValue + AttackModifier) > CardNorth.SouthValue + Competitor)
                         {
                             if (!ComboTurn)
                             {
@@ -3353,13 +3349,13 @@ namespace Duodecad
             {
                 if (GameBoard[x, y + 1].Owner != RootPlayer)
                 {
-                    CardNorth = GetCardFromBoard(x, y + 1);
+                    CardSouth = GetCardFromBoard(x, y + 1);
                     Competitor = GetAttackModifier(x, y + 1);
                     GameBoard[x, y + 1].HighlightDebug = Color.Green;
-                    if (CardNorth != null)
+                    if (CardSouth != null)
                     {
                         CardCounter++;
-                        if ((CurrentCard.SouthValue + AttackModifier) > CardNorth.NorthValue + Competitor)
+                        if ((CurrentCard.SouthValue + AttackModifier) > CardSouth.NorthValue + Competitor)
                         {
                             if (!ComboTurn)
                             {
@@ -3400,9 +3396,9 @@ namespace Duodecad
                         Plus[loop].Paired = false;
                     }
 
-                    if (CardSouth != null)
+                    if (CardNorth != null)
                     {
-                        Plus[0].Value = CardSouth.SouthValue + CurrentCard.NorthValue;
+                        Plus[0].Value = CardNorth.SouthValue + CurrentCard.NorthValue;
                     }
                     else
                         Plus[0].Value = -1;
@@ -3412,9 +3408,9 @@ namespace Duodecad
                     }
                     else
                         Plus[1].Value = -1;
-                    if (CardNorth != null)
+                    if (CardSouth != null)
                     {
-                        Plus[2].Value = CardNorth.NorthValue + CurrentCard.SouthValue;
+                        Plus[2].Value = CardSouth.NorthValue + CurrentCard.SouthValue;
                     }
                     else
                         Plus[2].Value = -1;
@@ -3478,9 +3474,9 @@ namespace Duodecad
                     MatchSouth = false;
                     MatchWest = false;
                     MatchCount = 0;
-                    if (CardSouth != null)
+                    if (CardNorth != null)
                     {
-                        if (CardSouth.SouthValue == CurrentCard.NorthValue)
+                        if (CardNorth.SouthValue == CurrentCard.NorthValue)
                         {
                             MatchNorth = true;
                             MatchCount = MatchCount + 1;
@@ -3494,9 +3490,9 @@ namespace Duodecad
                             MatchCount = MatchCount + 1;
                         }
                     }
-                    if (CardNorth != null)
+                    if (CardSouth != null)
                     {
-                        if (CardNorth.NorthValue == CurrentCard.SouthValue)
+                        if (CardSouth.NorthValue == CurrentCard.SouthValue)
                         {
                             MatchSouth = true;
                             MatchCount = MatchCount + 1;
@@ -3529,9 +3525,9 @@ namespace Duodecad
                     MatchSouth = false;
                     MatchWest = false;
                     MatchCount = 0;
-                    if (CardSouth != null)
+                    if (CardNorth != null)
                     {
-                        if (CardSouth.SouthValue + CurrentCard.NorthValue == 12)
+                        if (CardNorth.SouthValue + CurrentCard.NorthValue == 12)
                         {
                             MatchNorth = true;
                             MatchCount = MatchCount + 1;
@@ -3545,9 +3541,9 @@ namespace Duodecad
                             MatchCount = MatchCount + 1;
                         }
                     }
-                    if (CardNorth != null)
+                    if (CardSouth != null)
                     {
-                        if (CardNorth.NorthValue + CurrentCard.SouthValue == 12)
+                        if (CardSouth.NorthValue + CurrentCard.SouthValue == 12)
                         {
                             MatchSouth = true;
                             MatchCount = MatchCount + 1;
@@ -3625,7 +3621,7 @@ namespace Duodecad
             if (MatchNorth == true)
             {
 
-                // North means y - 1 here, matching the CardSouth slot in CalculateTurn.
+                // North means y - 1 here, matching the CardNorth slot in CalculateTurn.
                 CaptureCard(x , y- 1, RootPlayer);
                 if (Rules.GameRule_Combo)
                     CalculateTurn(x, y - 1, RootPlayer, true);
