@@ -3052,35 +3052,7 @@ namespace Duodecad
                             {
                                 if (GameBoard[x - 1, y].Owner != Owner)
                                 {
-                                    UpCard = GetCardFromBoard(x - 1, y);
-                                    if (UpCard != null)
-                                    {
-                                        if (GameCards.ContainsKey(UpCard.CardName))
-                                            GameCards[UpCard.CardName] += 1;
-                                        else
-                                            GameCards.Add(UpCard.CardName, 1);
-                                    }
-                                }
-                            }
-                            if (x < BOARD_WIDTH - 1)
-                            {
-                                if (GameBoard[x + 1, y].Owner != Owner)
-                                {
-                                    DownCard = GetCardFromBoard(x + 1, y);
-                                    if (DownCard != null)
-                                    {
-                                        if (GameCards.ContainsKey(DownCard.CardName))
-                                            GameCards[DownCard.CardName] += 1;
-                                        else
-                                            GameCards.Add(DownCard.CardName, 1);
-                                    }
-                                }
-                            }
-                            if (y > 0)
-                            {
-                                if (GameBoard[x, y - 1].Owner != Owner)
-                                {
-                                    LeftCard = GetCardFromBoard(x, y - 1);
+                                    LeftCard = GetCardFromBoard(x - 1, y);
                                     if (LeftCard != null)
                                     {
                                         if (GameCards.ContainsKey(LeftCard.CardName))
@@ -3090,11 +3062,11 @@ namespace Duodecad
                                     }
                                 }
                             }
-                            if (y < BOARD_HEIGHT - 1)
+                            if (x < BOARD_WIDTH - 1)
                             {
-                                if (GameBoard[x, y + 1].Owner != Owner)
+                                if (GameBoard[x + 1, y].Owner != Owner)
                                 {
-                                    RightCard = GetCardFromBoard(x, y + 1);
+                                    RightCard = GetCardFromBoard(x + 1, y);
                                     if (RightCard != null)
                                     {
                                         if (GameCards.ContainsKey(RightCard.CardName))
@@ -3104,10 +3076,38 @@ namespace Duodecad
                                     }
                                 }
                             }
-
-                            foreach (KeyValuePair<string, int> hi in GameCards)
+                            if (y > 0)
                             {
-                                if (hi.Value >= 2)
+                                if (GameBoard[x, y - 1].Owner != Owner)
+                                {
+                                    UpCard = GetCardFromBoard(x, y - 1);
+                                    if (UpCard != null)
+                                    {
+                                        if (GameCards.ContainsKey(UpCard.CardName))
+                                            GameCards[UpCard.CardName] += 1;
+                                        else
+                                            GameCards.Add(UpCard.CardName, 1);
+                                    }
+                                }
+                            }
+                            if (y < BOARD_HEIGHT - 1)
+                            {
+                                if (GameBoard[x, y + 1].Owner != Owner)
+                                {
+                                    DownCard = GetCardFromBoard(x, y + 1);
+                                    if (DownCard != null)
+                                    {
+                                        if (GameCards.ContainsKey(DownCard.CardName))
+                                            GameCards[DownCard.CardName] += 1;
+                                        else
+                                            GameCards.Add(DownCard.CardName, 1);
+                                    }
+                                }
+                            }
+
+                            foreach (KeyValuePair<string, int> NameCount in GameCards)
+                            {
+                                if (NameCount.Value >= 2)
                                 {
                                     if (!this.GameBoard[x, y].Bully)
                                     {
@@ -3136,10 +3136,10 @@ namespace Duodecad
                             {
                                 if (GameBoard[x - 1, y].Owner == Owner)
                                 {
-                                    UpCard = GetCardFromBoard(x - 1, y);
-                                    if (UpCard != null)
+                                    LeftCard = GetCardFromBoard(x - 1, y);
+                                    if (LeftCard != null)
                                     {
-                                        if (CardToCheck.CardName == UpCard.CardName)
+                                        if (CardToCheck.CardName == LeftCard.CardName)
                                         {
                                             this.GameBoard[x, y].Brothers = true;
                                             this.GameBoard[x - 1, y].Brothers = true;
@@ -3153,10 +3153,10 @@ namespace Duodecad
                             {
                                 if (GameBoard[x + 1, y].Owner == Owner)
                                 {
-                                    DownCard = GetCardFromBoard(x + 1, y);
-                                    if (DownCard != null)
+                                    RightCard = GetCardFromBoard(x + 1, y);
+                                    if (RightCard != null)
                                     {
-                                        if (CardToCheck.CardName == DownCard.CardName)
+                                        if (CardToCheck.CardName == RightCard.CardName)
                                         {
                                             this.GameBoard[x, y].Brothers = true;
                                             this.GameBoard[x + 1, y].Brothers = true;
@@ -3171,10 +3171,10 @@ namespace Duodecad
                             {
                                 if (GameBoard[x, y - 1].Owner == Owner)
                                 {
-                                    LeftCard = GetCardFromBoard(x, y - 1);
-                                    if (LeftCard != null)
+                                    UpCard = GetCardFromBoard(x, y - 1);
+                                    if (UpCard != null)
                                     {
-                                        if (CardToCheck.CardName == LeftCard.CardName)
+                                        if (CardToCheck.CardName == UpCard.CardName)
                                         {
                                             this.GameBoard[x, y].Brothers = true;
                                             this.GameBoard[x, y - 1].Brothers = true;
@@ -3189,10 +3189,10 @@ namespace Duodecad
                             {
                                 if (GameBoard[x, y + 1].Owner == Owner)
                                 {
-                                    RightCard = GetCardFromBoard(x, y + 1);
-                                    if (RightCard != null)
+                                    DownCard = GetCardFromBoard(x, y + 1);
+                                    if (DownCard != null)
                                     {
-                                        if (CardToCheck.CardName == RightCard.CardName)
+                                        if (CardToCheck.CardName == DownCard.CardName)
                                         {
                                             this.GameBoard[x, y].Brothers = true;
                                             this.GameBoard[x, y + 1].Brothers = true;
