@@ -1638,16 +1638,16 @@ namespace Duodecad
                                 while (ChoiceIndex != TotalAiChoices)
                                 {
                                     int CardID = SystemVars.g_RandomGenerator.Next(0, 6);
-                                    Boolean AlreadyChosen = true;
+                                    Boolean NotYetChosen = true;
                                     for (int indx = 0; indx < TotalAiChoices; indx++)
                                     {
                                         if (AiCardChoiceLog[indx] == CardID)
                                         {
-                                            AlreadyChosen = false;
+                                            NotYetChosen = false;
                                             break;
                                         }
                                     }
-                                    if (AlreadyChosen)
+                                    if (NotYetChosen)
                                     {
                                         AiCardChoiceLog[ChoiceIndex] = CardID;
                                         ChoiceIndex++;
