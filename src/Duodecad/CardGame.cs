@@ -555,7 +555,7 @@ namespace Duodecad
                         {
                             if (GameMode != GAME_MODES.LIVE || (GameMode == GAME_MODES.LIVE && SystemVars.g_NetworkMode == NETWORK_TYPES.HOST))
                             {
-                                GameBoard[xloop, (BOARD_HEIGHT - 1) - yloop].CellElement = (CARD_ELEMENTS)SystemVars.g_RandomGenerator.Next(1, 7);
+                                GameBoard[xloop, (BOARD_HEIGHT - 1) - yloop].CellElement = (CARD_ELEMENTS)SystemVars.g_RandomGenerator.Next(1, (int)CARD_ELEMENTS.count);
                                 GameBoard[xloop, (BOARD_HEIGHT - 1) - yloop].ElementQuad = new HS_Object3D(Game1.graphics.GraphicsDevice, Game1.ContentMgr);
                                 GameBoard[xloop, (BOARD_HEIGHT - 1) - yloop].ElementQuad.MakeQuad(1.0f, 1.5f);
                                 GameBoard[xloop, (BOARD_HEIGHT - 1) - yloop].ElementQuad.fScale = 1.3f;
