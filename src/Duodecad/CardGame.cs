@@ -2850,7 +2850,7 @@ namespace Duodecad
             Vector2 StaticPosition = new Vector2(0, 0);
             Vector3 pos3dTemp = new Vector3();
             Vector3 pos2dTemp = new Vector3();
-            Color idc = Color.Red;
+            Color TextColor = Color.Red;
             for (int x = 0; x < BOARD_WIDTH; x++)
             {
                 for (int y = 0; y < BOARD_HEIGHT; y++)
@@ -2861,10 +2861,10 @@ namespace Duodecad
                         GameBoard[x, y].ElementQuad.HideObject();
                         if (GameBoard[x, y].CellElement == theCard.CardElement)
                         {
-                            idc = Color.LightGreen;
+                            TextColor = Color.LightGreen;
                         }
                         else
-                            idc = Color.Red;
+                            TextColor = Color.Red;
 
                         pos3dTemp.X = GameBoard[x, y].Xpos;
                         pos3dTemp.Y = GameBoard[x, y].Ypos;
@@ -2882,7 +2882,7 @@ namespace Duodecad
             Vector2 StaticPosition = new Vector2(0, 0);
             Vector3 pos3dTemp = new Vector3();
             Vector3 pos2dTemp = new Vector3();
-            Color idc = Color.Red;
+            Color TextColor = Color.Red;
             for (int x = 0; x < BOARD_WIDTH; x++)
             {
                 for (int y = 0; y < BOARD_HEIGHT; y++)
@@ -2901,14 +2901,14 @@ namespace Duodecad
                         if (!GameBoard[x, y].Brothers && !GameBoard[x, y].Bully)
                             continue;
                         else
-                            idc = Color.LightBlue;
+                            TextColor = Color.LightBlue;
                     }
                     if (GetAttackModifier(x, y) > 0)
-                        idc = Color.Green;
+                        TextColor = Color.Green;
                     else if (GetAttackModifier(x, y) < 0)
-                        idc = Color.Red;
+                        TextColor = Color.Red;
 
-                    HS_Text.AddText(HS_Text.ScoreFont, GetAttackModifier(x, y).ToString(), (int)StaticPosition.X, (int)StaticPosition.Y, idc, HS_Text.TEXT_ALIGN.ALIGN_CENTER, true);
+                    HS_Text.AddText(HS_Text.ScoreFont, GetAttackModifier(x, y).ToString(), (int)StaticPosition.X, (int)StaticPosition.Y, TextColor, HS_Text.TEXT_ALIGN.ALIGN_CENTER, true);
 
                 }
             }
