@@ -2224,28 +2224,28 @@ namespace Duodecad
                             break;
 
                         case GAME_MODES.VERSUS_AI:
-                            int CardAvgLevel = 0;
+                            int AiLevelCeiling = 0;
                             // The AI deck uses the player's highest border level as a ceiling.
                             // That ceiling sometimes rises by up to 2, and it is capped at 6.
                             for (int loop = 0; loop < 6; loop++)
                             {
-                                if ((int)this.PlayerOneDeck[loop].CardBorder > CardAvgLevel)
-                                    CardAvgLevel = (int)this.PlayerOneDeck[loop].CardBorder;
+                                if ((int)this.PlayerOneDeck[loop].CardBorder > AiLevelCeiling)
+                                    AiLevelCeiling = (int)this.PlayerOneDeck[loop].CardBorder;
                             }
 
                             if (SystemVars.g_RandomGenerator.Next(0, 100) > 75)
-                                CardAvgLevel += SystemVars.g_RandomGenerator.Next(0, 3);
+                                AiLevelCeiling += SystemVars.g_RandomGenerator.Next(0, 3);
                             else
-                                CardAvgLevel += SystemVars.g_RandomGenerator.Next(0, 2);
+                                AiLevelCeiling += SystemVars.g_RandomGenerator.Next(0, 2);
 
-                            if (CardAvgLevel > 6)
-                                CardAvgLevel = 6;
+                            if (AiLevelCeiling > 6)
+                                AiLevelCeiling = 6;
                             for (int loop = 0; loop < 6; loop++)
                             {
                                 PlayerTwoDeck[loop] = CardHandler.GetRandomCard();
                                 // Cards above the level ceiling are redrawn by retrying the same
                                 // slot.
-                                if ((int)this.PlayerTwoDeck[loop].CardBorder > CardAvgLevel)
+                                if ((int)this.PlayerTwoDeck[loop].CardBorder > AiLevelCeiling)
                                     loop--;
                                 else
                                 {
