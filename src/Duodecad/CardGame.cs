@@ -3943,13 +3943,13 @@ namespace Duodecad
                                 GameBoard[x, y].ElementalEffect = CARD_ELEMENTS.NONE;
                                 break;
                             case CARD_ELEMENTS.SHADOW:
-                                BlendModeOverride Test = new BlendModeOverride();
-                                Test.AlphaBlendEnable = true;
-                                Test.BlendFunc = Microsoft.Xna.Framework.Graphics.BlendFunction.Add;
-                                Test.DestinationBlend = Blend.InverseSourceAlpha;
-                                Test.SourceBlend = Blend.SourceAlpha;
-                                Test.DepthBufferWriteEnable = false;
-                                SystemVars.g_ParticleSystem.CreateRandomMoveEffect("DATA_2D/ShadowEffect", new Vector3(0.01f, 0.01f, 0.0f), new Vector3(GameBoard[x, y].Xpos - 1.25f, GameBoard[x, y].Ypos + 1.75f, 0.3f), new Vector2(2.5f, 3.5f), 1.3f, 1200, 2.7f, new Vector3(0, 0, 0.03f), Test);
+                                BlendModeOverride ShadowBlend = new BlendModeOverride();
+                                ShadowBlend.AlphaBlendEnable = true;
+                                ShadowBlend.BlendFunc = Microsoft.Xna.Framework.Graphics.BlendFunction.Add;
+                                ShadowBlend.DestinationBlend = Blend.InverseSourceAlpha;
+                                ShadowBlend.SourceBlend = Blend.SourceAlpha;
+                                ShadowBlend.DepthBufferWriteEnable = false;
+                                SystemVars.g_ParticleSystem.CreateRandomMoveEffect("DATA_2D/ShadowEffect", new Vector3(0.01f, 0.01f, 0.0f), new Vector3(GameBoard[x, y].Xpos - 1.25f, GameBoard[x, y].Ypos + 1.75f, 0.3f), new Vector2(2.5f, 3.5f), 1.3f, 1200, 2.7f, new Vector3(0, 0, 0.03f), ShadowBlend);
                                 GameBoard[x, y].ElementalEffect = CARD_ELEMENTS.NONE;
                                 break;
                         }
