@@ -121,7 +121,7 @@ namespace Duodecad
             ChooseText = ChooseText.Replace("%CHOICES%", (this.TotalChoices - this.ChoicesMade).ToString());
 
             SpriteRender.Begin();      
-            this.SpriteRender.Draw(this.CardPreviewFrame, new Rectangle((int)(385), (int)(90), this.CardPreviewFrame.Width, this.CardPreviewFrame.Height), Color.White);
+            this.SpriteRender.Draw(this.CardPreviewFrame, new Rectangle(385, 90, this.CardPreviewFrame.Width, this.CardPreviewFrame.Height), Color.White);
             this.SpriteRender.End();
 
             HS_Text.WriteText(this.PickerFont, ChooseText, SystemVars.g_MainDevice.GraphicsDevice.Viewport.Width / 2 - HS_Text.GetTextWidth(this.PickerFont, ChooseText)/2, 160, Color.White);
