@@ -124,8 +124,7 @@ namespace Duodecad
             GrowFactor = GrowFactorScale;
             Cam = Camera;
 
-            var Load = SystemVars.g_MainContentManager;
-            Texture = Load.Load<Texture2D>(TexturePath);
+            Texture = SystemVars.g_MainContentManager.Load<Texture2D>(TexturePath);
 
             MovementType = MoveStyle;
 
@@ -401,8 +400,7 @@ namespace Duodecad
             {
                 if (!QuadList[ID].IsInUse())
                 {
-                    HS_Object3D Res = QuadList[ID].GetQuad(camera);
-                    return Res;
+                    return QuadList[ID].GetQuad(camera);
                 }
             }
             return null;
