@@ -536,10 +536,8 @@ namespace Duodecad
             Pos = TopLeft;
             Pos.X += SquareWidthHeight.X;
             Rotation.Z = MathHelper.ToRadians(0.0f);
-            // This lifetime is written out as 2000, the same value as LifeAmount used for the
-            // other corners.
             topright = new Particle(
-                TexturePath, 1.0f, 1.0f, false, Pos, Rotation, Velocity, 2000,
+                TexturePath, 1.0f, 1.0f, false, Pos, Rotation, Velocity, LifeAmount,
 
                 true, Camera, TimeHandler, QuadHandler,
                 MoveType, FadeType, 1.2f, new Vector3());
