@@ -224,19 +224,16 @@ namespace Duodecad
         {
             try
             {
-                String filepath = "";
                 // Overrides the root-based path set in the field initializer, so files resolve
                 // against the current working directory.
                 CardsPath = "CARD_DATA";
 
-                ICollection<string> dirs = Directory.GetFiles(CardsPath);
-                foreach (string dir in dirs)
+                ICollection<string> files = Directory.GetFiles(CardsPath);
+                foreach (string filepath in files)
                 {
                     // Matches ".crd" anywhere in the path, not only at the end.
-                    if (dir.Contains(".crd"))
+                    if (filepath.Contains(".crd"))
                     {
-                        filepath = dir;
-
                         using FileStream ReadingFile = File.Open(filepath, FileMode.Open, FileAccess.Read);
                         using BinaryReader FileReader = UtilityFunctions.CreateSafeBinaryReader(ReadingFile);
 
