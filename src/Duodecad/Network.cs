@@ -340,9 +340,8 @@ namespace Duodecad
                 HasHostedGame = true;
                 DuoNetworkSession.Update();
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string error = e.Message;
                 SystemVars.g_BlockingDialogShow = true;
                 SystemVars.g_DialogText = "Failed to host a network game.\nDo you have a proper Xbox LIVE Gold membership?";
                 HostFailed = true;
