@@ -270,10 +270,8 @@ namespace Duodecad {
             //Get player input
             INPUT_ACTIONS action = INPUT_ACTIONS.ACTION_NULL;
             if (PlayerNum == 1 || GameMode == CardGame.GAME_MODES.HOTSEAT) {
-                int MaxCards = SystemVars.g_PlayerOneProfile.TotalOwnedCards();
                 action = PlayerOneInput.GetInput(SystemVars.g_PlayerOneIndex);
             } else { //player1input is actually 'player 2 input'
-                int MaxCards = SystemVars.g_PlayerTwoProfile.TotalOwnedCards();
                 action = PlayerOneInput.GetInput(SystemVars.g_PlayerTwoIndex);
             }
 
@@ -543,14 +541,6 @@ namespace Duodecad {
 
             #region Draw PickCards
             if (Player1FinishedPicking == false) {
-                int MaxCards = 1;
-
-                if (PlayerNum == 1 || GameMode == CardGame.GAME_MODES.HOTSEAT) {
-                    MaxCards = SystemVars.g_PlayerOneProfile.TotalOwnedCards();
-                } else {
-                    MaxCards = SystemVars.g_PlayerTwoProfile.TotalOwnedCards();
-                }
-
 
 #region Draw the selected card
                 //Card Front Info
