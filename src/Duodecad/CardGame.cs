@@ -302,19 +302,19 @@ namespace Duodecad
 
             if (GameBoard != null)
             {
-                for (int y = 0; y < BOARD_WIDTH; y++)
+                for (int x = 0; x < BOARD_WIDTH; x++)
                 {
-                    for (int x = 0; x < BOARD_HEIGHT; x++)
+                    for (int y = 0; y < BOARD_HEIGHT; y++)
                     {
-                        if (GameBoard[y, x] != null)
+                        if (GameBoard[x, y] != null)
                         {
-                            if (GameBoard[y, x].ElementQuad != null)
+                            if (GameBoard[x, y].ElementQuad != null)
                             {
-                                GameBoard[y, x].ElementQuad.DeleteObject();
-                                GameBoard[y, x].ElementQuad = null;
+                                GameBoard[x, y].ElementQuad.DeleteObject();
+                                GameBoard[x, y].ElementQuad = null;
                             }
                         }
-                        GameBoard[y, x] = null;
+                        GameBoard[x, y] = null;
                     }
                 }
                 GameBoard = null;
