@@ -302,19 +302,19 @@ namespace Duodecad
 
             if (GameBoard != null)
             {
-                for (int y = 0; y < BOARD_WIDTH; y++)
+                for (int x = 0; x < BOARD_WIDTH; x++)
                 {
-                    for (int x = 0; x < BOARD_HEIGHT; x++)
+                    for (int y = 0; y < BOARD_HEIGHT; y++)
                     {
-                        if (GameBoard[y, x] != null)
+                        if (GameBoard[x, y] != null)
                         {
-                            if (GameBoard[y, x].ElementQuad != null)
+                            if (GameBoard[x, y].ElementQuad != null)
                             {
-                                GameBoard[y, x].ElementQuad.DeleteObject();
-                                GameBoard[y, x].ElementQuad = null;
+                                GameBoard[x, y].ElementQuad.DeleteObject();
+                                GameBoard[x, y].ElementQuad = null;
                             }
                         }
-                        GameBoard[y, x] = null;
+                        GameBoard[x, y] = null;
                     }
                 }
                 GameBoard = null;
@@ -555,7 +555,7 @@ namespace Duodecad
                         {
                             if (GameMode != GAME_MODES.LIVE || (GameMode == GAME_MODES.LIVE && SystemVars.g_NetworkMode == NETWORK_TYPES.HOST))
                             {
-                                GameBoard[xloop, (BOARD_HEIGHT - 1) - yloop].CellElement = (CARD_ELEMENTS)SystemVars.g_RandomGenerator.Next(1, 7);
+                                GameBoard[xloop, (BOARD_HEIGHT - 1) - yloop].CellElement = (CARD_ELEMENTS)SystemVars.g_RandomGenerator.Next(1, (int)CARD_ELEMENTS.count);
                                 GameBoard[xloop, (BOARD_HEIGHT - 1) - yloop].ElementQuad = new HS_Object3D(Game1.graphics.GraphicsDevice, Game1.ContentMgr);
                                 GameBoard[xloop, (BOARD_HEIGHT - 1) - yloop].ElementQuad.MakeQuad(1.0f, 1.5f);
                                 GameBoard[xloop, (BOARD_HEIGHT - 1) - yloop].ElementQuad.fScale = 1.3f;
@@ -1638,16 +1638,16 @@ namespace Duodecad
                                 while (ChoiceIndex != TotalAiChoices)
                                 {
                                     int CardID = SystemVars.g_RandomGenerator.Next(0, 6);
-                                    Boolean AlreadyChosen = true;
+                                    Boolean NotYetChosen = true;
                                     for (int indx = 0; indx < TotalAiChoices; indx++)
                                     {
                                         if (AiCardChoiceLog[indx] == CardID)
                                         {
-                                            AlreadyChosen = false;
+                                            NotYetChosen = false;
                                             break;
                                         }
                                     }
-                                    if (AlreadyChosen)
+                                    if (NotYetChosen)
                                     {
                                         AiCardChoiceLog[ChoiceIndex] = CardID;
                                         ChoiceIndex++;
@@ -2224,28 +2224,28 @@ namespace Duodecad
                             break;
 
                         case GAME_MODES.VERSUS_AI:
-                            int CardAvgLevel = 0;
+                            int AiLevelCeiling = 0;
                             // The AI deck uses the player's highest border level as a ceiling.
                             // That ceiling sometimes rises by up to 2, and it is capped at 6.
                             for (int loop = 0; loop < 6; loop++)
                             {
-                                if ((int)this.PlayerOneDeck[loop].CardBorder > CardAvgLevel)
-                                    CardAvgLevel = (int)this.PlayerOneDeck[loop].CardBorder;
+                                if ((int)this.PlayerOneDeck[loop].CardBorder > AiLevelCeiling)
+                                    AiLevelCeiling = (int)this.PlayerOneDeck[loop].CardBorder;
                             }
 
                             if (SystemVars.g_RandomGenerator.Next(0, 100) > 75)
-                                CardAvgLevel += SystemVars.g_RandomGenerator.Next(0, 3);
+                                AiLevelCeiling += SystemVars.g_RandomGenerator.Next(0, 3);
                             else
-                                CardAvgLevel += SystemVars.g_RandomGenerator.Next(0, 2);
+                                AiLevelCeiling += SystemVars.g_RandomGenerator.Next(0, 2);
 
-                            if (CardAvgLevel > 6)
-                                CardAvgLevel = 6;
+                            if (AiLevelCeiling > 6)
+                                AiLevelCeiling = 6;
                             for (int loop = 0; loop < 6; loop++)
                             {
                                 PlayerTwoDeck[loop] = CardHandler.GetRandomCard();
                                 // Cards above the level ceiling are redrawn by retrying the same
                                 // slot.
-                                if ((int)this.PlayerTwoDeck[loop].CardBorder > CardAvgLevel)
+                                if ((int)this.PlayerTwoDeck[loop].CardBorder > AiLevelCeiling)
                                     loop--;
                                 else
                                 {
@@ -2850,7 +2850,7 @@ namespace Duodecad
             Vector2 StaticPosition = new Vector2(0, 0);
             Vector3 pos3dTemp = new Vector3();
             Vector3 pos2dTemp = new Vector3();
-            Color idc = Color.Red;
+            Color TextColor = Color.Red;
             for (int x = 0; x < BOARD_WIDTH; x++)
             {
                 for (int y = 0; y < BOARD_HEIGHT; y++)
@@ -2861,10 +2861,10 @@ namespace Duodecad
                         GameBoard[x, y].ElementQuad.HideObject();
                         if (GameBoard[x, y].CellElement == theCard.CardElement)
                         {
-                            idc = Color.LightGreen;
+                            TextColor = Color.LightGreen;
                         }
                         else
-                            idc = Color.Red;
+                            TextColor = Color.Red;
 
                         pos3dTemp.X = GameBoard[x, y].Xpos;
                         pos3dTemp.Y = GameBoard[x, y].Ypos;
@@ -2882,7 +2882,7 @@ namespace Duodecad
             Vector2 StaticPosition = new Vector2(0, 0);
             Vector3 pos3dTemp = new Vector3();
             Vector3 pos2dTemp = new Vector3();
-            Color idc = Color.Red;
+            Color TextColor = Color.Red;
             for (int x = 0; x < BOARD_WIDTH; x++)
             {
                 for (int y = 0; y < BOARD_HEIGHT; y++)
@@ -2901,14 +2901,14 @@ namespace Duodecad
                         if (!GameBoard[x, y].Brothers && !GameBoard[x, y].Bully)
                             continue;
                         else
-                            idc = Color.LightBlue;
+                            TextColor = Color.LightBlue;
                     }
                     if (GetAttackModifier(x, y) > 0)
-                        idc = Color.Green;
+                        TextColor = Color.Green;
                     else if (GetAttackModifier(x, y) < 0)
-                        idc = Color.Red;
+                        TextColor = Color.Red;
 
-                    HS_Text.AddText(HS_Text.ScoreFont, GetAttackModifier(x, y).ToString(), (int)StaticPosition.X, (int)StaticPosition.Y, idc, HS_Text.TEXT_ALIGN.ALIGN_CENTER, true);
+                    HS_Text.AddText(HS_Text.ScoreFont, GetAttackModifier(x, y).ToString(), (int)StaticPosition.X, (int)StaticPosition.Y, TextColor, HS_Text.TEXT_ALIGN.ALIGN_CENTER, true);
 
                 }
             }
@@ -3052,35 +3052,7 @@ namespace Duodecad
                             {
                                 if (GameBoard[x - 1, y].Owner != Owner)
                                 {
-                                    UpCard = GetCardFromBoard(x - 1, y);
-                                    if (UpCard != null)
-                                    {
-                                        if (GameCards.ContainsKey(UpCard.CardName))
-                                            GameCards[UpCard.CardName] += 1;
-                                        else
-                                            GameCards.Add(UpCard.CardName, 1);
-                                    }
-                                }
-                            }
-                            if (x < BOARD_WIDTH - 1)
-                            {
-                                if (GameBoard[x + 1, y].Owner != Owner)
-                                {
-                                    DownCard = GetCardFromBoard(x + 1, y);
-                                    if (DownCard != null)
-                                    {
-                                        if (GameCards.ContainsKey(DownCard.CardName))
-                                            GameCards[DownCard.CardName] += 1;
-                                        else
-                                            GameCards.Add(DownCard.CardName, 1);
-                                    }
-                                }
-                            }
-                            if (y > 0)
-                            {
-                                if (GameBoard[x, y - 1].Owner != Owner)
-                                {
-                                    LeftCard = GetCardFromBoard(x, y - 1);
+                                    LeftCard = GetCardFromBoard(x - 1, y);
                                     if (LeftCard != null)
                                     {
                                         if (GameCards.ContainsKey(LeftCard.CardName))
@@ -3090,11 +3062,11 @@ namespace Duodecad
                                     }
                                 }
                             }
-                            if (y < BOARD_HEIGHT - 1)
+                            if (x < BOARD_WIDTH - 1)
                             {
-                                if (GameBoard[x, y + 1].Owner != Owner)
+                                if (GameBoard[x + 1, y].Owner != Owner)
                                 {
-                                    RightCard = GetCardFromBoard(x, y + 1);
+                                    RightCard = GetCardFromBoard(x + 1, y);
                                     if (RightCard != null)
                                     {
                                         if (GameCards.ContainsKey(RightCard.CardName))
@@ -3104,10 +3076,38 @@ namespace Duodecad
                                     }
                                 }
                             }
-
-                            foreach (KeyValuePair<string, int> hi in GameCards)
+                            if (y > 0)
                             {
-                                if (hi.Value >= 2)
+                                if (GameBoard[x, y - 1].Owner != Owner)
+                                {
+                                    UpCard = GetCardFromBoard(x, y - 1);
+                                    if (UpCard != null)
+                                    {
+                                        if (GameCards.ContainsKey(UpCard.CardName))
+                                            GameCards[UpCard.CardName] += 1;
+                                        else
+                                            GameCards.Add(UpCard.CardName, 1);
+                                    }
+                                }
+                            }
+                            if (y < BOARD_HEIGHT - 1)
+                            {
+                                if (GameBoard[x, y + 1].Owner != Owner)
+                                {
+                                    DownCard = GetCardFromBoard(x, y + 1);
+                                    if (DownCard != null)
+                                    {
+                                        if (GameCards.ContainsKey(DownCard.CardName))
+                                            GameCards[DownCard.CardName] += 1;
+                                        else
+                                            GameCards.Add(DownCard.CardName, 1);
+                                    }
+                                }
+                            }
+
+                            foreach (KeyValuePair<string, int> NameCount in GameCards)
+                            {
+                                if (NameCount.Value >= 2)
                                 {
                                     if (!this.GameBoard[x, y].Bully)
                                     {
@@ -3136,10 +3136,10 @@ namespace Duodecad
                             {
                                 if (GameBoard[x - 1, y].Owner == Owner)
                                 {
-                                    UpCard = GetCardFromBoard(x - 1, y);
-                                    if (UpCard != null)
+                                    LeftCard = GetCardFromBoard(x - 1, y);
+                                    if (LeftCard != null)
                                     {
-                                        if (CardToCheck.CardName == UpCard.CardName)
+                                        if (CardToCheck.CardName == LeftCard.CardName)
                                         {
                                             this.GameBoard[x, y].Brothers = true;
                                             this.GameBoard[x - 1, y].Brothers = true;
@@ -3153,10 +3153,10 @@ namespace Duodecad
                             {
                                 if (GameBoard[x + 1, y].Owner == Owner)
                                 {
-                                    DownCard = GetCardFromBoard(x + 1, y);
-                                    if (DownCard != null)
+                                    RightCard = GetCardFromBoard(x + 1, y);
+                                    if (RightCard != null)
                                     {
-                                        if (CardToCheck.CardName == DownCard.CardName)
+                                        if (CardToCheck.CardName == RightCard.CardName)
                                         {
                                             this.GameBoard[x, y].Brothers = true;
                                             this.GameBoard[x + 1, y].Brothers = true;
@@ -3171,10 +3171,10 @@ namespace Duodecad
                             {
                                 if (GameBoard[x, y - 1].Owner == Owner)
                                 {
-                                    LeftCard = GetCardFromBoard(x, y - 1);
-                                    if (LeftCard != null)
+                                    UpCard = GetCardFromBoard(x, y - 1);
+                                    if (UpCard != null)
                                     {
-                                        if (CardToCheck.CardName == LeftCard.CardName)
+                                        if (CardToCheck.CardName == UpCard.CardName)
                                         {
                                             this.GameBoard[x, y].Brothers = true;
                                             this.GameBoard[x, y - 1].Brothers = true;
@@ -3189,10 +3189,10 @@ namespace Duodecad
                             {
                                 if (GameBoard[x, y + 1].Owner == Owner)
                                 {
-                                    RightCard = GetCardFromBoard(x, y + 1);
-                                    if (RightCard != null)
+                                    DownCard = GetCardFromBoard(x, y + 1);
+                                    if (DownCard != null)
                                     {
-                                        if (CardToCheck.CardName == RightCard.CardName)
+                                        if (CardToCheck.CardName == DownCard.CardName)
                                         {
                                             this.GameBoard[x, y].Brothers = true;
                                             this.GameBoard[x, y + 1].Brothers = true;
@@ -3318,21 +3318,17 @@ namespace Duodecad
                     }
                 }
             }
-            // The y - 1 neighbour is held in CardSouth, yet it is compared with the placed card's
-            // NorthValue against its own SouthValue. The Plus, Same and Lucky 12 checks below use
-            // the same pairing, so any change to edge naming must be made in all four blocks
-            // together.
             if (y > 0)
             {
                 if (GameBoard[x, y - 1].Owner != RootPlayer)
                 {
-                    CardSouth = GetCardFromBoard(x, y - 1);
+                    CardNorth = GetCardFromBoard(x, y - 1);
                     Competitor = GetAttackModifier(x, y - 1);
                     GameBoard[x, y - 1].HighlightDebug = Color.Blue;
-                    if (CardSouth != null)
+                    if (CardNorth != null)
                     {
                         CardCounter++;
-                        if ((CurrentCard.NorthValue + AttackModifier) > CardSouth.SouthValue + Competitor)
+                        if ((CurrentCard.NorthValue + AttackModifier) > CardNorth.SouthValue + Competitor)
                         {
                             if (!ComboTurn)
                             {
@@ -3353,13 +3349,13 @@ namespace Duodecad
             {
                 if (GameBoard[x, y + 1].Owner != RootPlayer)
                 {
-                    CardNorth = GetCardFromBoard(x, y + 1);
+                    CardSouth = GetCardFromBoard(x, y + 1);
                     Competitor = GetAttackModifier(x, y + 1);
                     GameBoard[x, y + 1].HighlightDebug = Color.Green;
-                    if (CardNorth != null)
+                    if (CardSouth != null)
                     {
                         CardCounter++;
-                        if ((CurrentCard.SouthValue + AttackModifier) > CardNorth.NorthValue + Competitor)
+                        if ((CurrentCard.SouthValue + AttackModifier) > CardSouth.NorthValue + Competitor)
                         {
                             if (!ComboTurn)
                             {
@@ -3385,8 +3381,8 @@ namespace Duodecad
             // card.
             if (CardCounter >= 2)	//Start all wanted bonuses.
             {
-                int completor = 0;
-                Boolean Check1 = false, Check2 = false, Check3 = false, Check4 = false;
+                int MatchCount = 0;
+                Boolean MatchEast = false, MatchSouth = false, MatchNorth = false, MatchWest = false;
                 if (Rules.GameRule_Plus)	//Start plus rule code.
                 {
                     // Each slot holds the sum of a touching edge pair, or -1 when that side has no
@@ -3400,9 +3396,9 @@ namespace Duodecad
                         Plus[loop].Paired = false;
                     }
 
-                    if (CardSouth != null)
+                    if (CardNorth != null)
                     {
-                        Plus[0].Value = CardSouth.SouthValue + CurrentCard.NorthValue;
+                        Plus[0].Value = CardNorth.SouthValue + CurrentCard.NorthValue;
                     }
                     else
                         Plus[0].Value = -1;
@@ -3412,9 +3408,9 @@ namespace Duodecad
                     }
                     else
                         Plus[1].Value = -1;
-                    if (CardNorth != null)
+                    if (CardSouth != null)
                     {
-                        Plus[2].Value = CardNorth.NorthValue + CurrentCard.SouthValue;
+                        Plus[2].Value = CardSouth.NorthValue + CurrentCard.SouthValue;
                     }
                     else
                         Plus[2].Value = -1;
@@ -3453,19 +3449,19 @@ namespace Duodecad
                     {
                         PointsIncrement = PointsIncrement + Currency.PLUS_WORTH;
                         if (Plus[0].Paired == true)
-                            Check3 = true;
+                            MatchNorth = true;
                         if (Plus[1].Paired == true)
-                            Check1 = true;
+                            MatchEast = true;
                         if (Plus[2].Paired == true)
-                            Check2 = true;
+                            MatchSouth = true;
                         if (Plus[3].Paired == true)
-                            Check4 = true;
+                            MatchWest = true;
 
                         CaptureTurn = true;
                         CommentryHandler.AddMessage("Plus!");
                         // The booleans are passed in the parameter order north, south, west, east.
-                        // Check3 is the y-1 side, Check2 is y+1, Check4 is x-1 and Check1 is x+1.
-                        DoSpecialCapture(Check3, Check2, Check4, Check1, RootPlayer, x, y);
+                        // MatchNorth is the y-1 side, MatchSouth y+1, MatchWest x-1 and MatchEast x+1.
+                        DoSpecialCapture(MatchNorth, MatchSouth, MatchWest, MatchEast, RootPlayer, x, y);
 
                     }
 
@@ -3473,103 +3469,103 @@ namespace Duodecad
                 }	// End plus rule code.
                 if (Rules.GameRule_Same)	//Same rule start code.
                 {
-                    Check1 = false;
-                    Check3 = false;
-                    Check2 = false;
-                    Check4 = false;
-                    completor = 0;
-                    if (CardSouth != null)
+                    MatchEast = false;
+                    MatchNorth = false;
+                    MatchSouth = false;
+                    MatchWest = false;
+                    MatchCount = 0;
+                    if (CardNorth != null)
                     {
-                        if (CardSouth.SouthValue == CurrentCard.NorthValue)
+                        if (CardNorth.SouthValue == CurrentCard.NorthValue)
                         {
-                            Check3 = true;
-                            completor = completor + 1;
+                            MatchNorth = true;
+                            MatchCount = MatchCount + 1;
                         }
                     }
                     if (CardWest != null)
                     {
                         if (CardWest.EastValue == CurrentCard.WestValue)
                         {
-                            Check4 = true;
-                            completor = completor + 1;
+                            MatchWest = true;
+                            MatchCount = MatchCount + 1;
                         }
                     }
-                    if (CardNorth != null)
+                    if (CardSouth != null)
                     {
-                        if (CardNorth.NorthValue == CurrentCard.SouthValue)
+                        if (CardSouth.NorthValue == CurrentCard.SouthValue)
                         {
-                            Check2 = true;
-                            completor = completor + 1;
+                            MatchSouth = true;
+                            MatchCount = MatchCount + 1;
                         }
                     }
                     if (CardEast != null)
                     {
                         if (CardEast.WestValue == CurrentCard.EastValue)
                         {
-                            Check1 = true;
-                            completor = completor + 1;
+                            MatchEast = true;
+                            MatchCount = MatchCount + 1;
                         }
                     }
 
                     // Same needs two or more sides whose touching edges are equal. Attack
                     // modifiers are not applied here.
-                    if (completor >= 2)
+                    if (MatchCount >= 2)
                     {
                         PointsIncrement = PointsIncrement + Currency.SAME_WORTH;
                         CaptureTurn = true;
                         CommentryHandler.AddMessage("Same!");
-                        DoSpecialCapture(Check3, Check2, Check4, Check1, RootPlayer, x, y);
+                        DoSpecialCapture(MatchNorth, MatchSouth, MatchWest, MatchEast, RootPlayer, x, y);
 
                     }
                 }	// Same rule end code.
                 if (Rules.GameRule_Lucky12)	// Lucky 12 code Start.
                 {
-                    Check1 = false;
-                    Check3 = false;
-                    Check2 = false;
-                    Check4 = false;
-                    completor = 0;
-                    if (CardSouth != null)
+                    MatchEast = false;
+                    MatchNorth = false;
+                    MatchSouth = false;
+                    MatchWest = false;
+                    MatchCount = 0;
+                    if (CardNorth != null)
                     {
-                        if (CardSouth.SouthValue + CurrentCard.NorthValue == 12)
+                        if (CardNorth.SouthValue + CurrentCard.NorthValue == 12)
                         {
-                            Check3 = true;
-                            completor = completor + 1;
+                            MatchNorth = true;
+                            MatchCount = MatchCount + 1;
                         }
                     }
                     if (CardWest != null)
                     {
                         if (CardWest.EastValue + CurrentCard.WestValue == 12)
                         {
-                            Check4 = true;
-                            completor = completor + 1;
+                            MatchWest = true;
+                            MatchCount = MatchCount + 1;
                         }
                     }
-                    if (CardNorth != null)
+                    if (CardSouth != null)
                     {
-                        if (CardNorth.NorthValue + CurrentCard.SouthValue == 12)
+                        if (CardSouth.NorthValue + CurrentCard.SouthValue == 12)
                         {
-                            Check2 = true;
-                            completor = completor + 1;
+                            MatchSouth = true;
+                            MatchCount = MatchCount + 1;
                         }
                     }
                     if (CardEast != null)
                     {
                         if (CardEast.WestValue + CurrentCard.EastValue == 12)
                         {
-                            Check1 = true;
-                            completor = completor + 1;
+                            MatchEast = true;
+                            MatchCount = MatchCount + 1;
                         }
                     }
 
                     // Lucky 12 needs two or more sides whose touching edges add up to exactly 12,
                     // for example 5 and 7 on one side and 3 and 9 on another.
-                    if (completor >= 2)
+                    if (MatchCount >= 2)
                     {
                         PointsIncrement = PointsIncrement + Currency.LUCKY12_WORTH;
                         CaptureTurn = true;
                         CommentryHandler.AddMessage("Lucky 12!");
-                        DoSpecialCapture(Check3, Check2, Check4, Check1, RootPlayer, x, y);
+                        DoSpecialCapture(MatchNorth, MatchSouth, MatchWest, MatchEast, RootPlayer, x, y);
 
                     }
                 }
@@ -3625,7 +3621,7 @@ namespace Duodecad
             if (MatchNorth == true)
             {
 
-                // North means y - 1 here, matching the CardSouth slot in CalculateTurn.
+                // North means y - 1 here, matching the CardNorth slot in CalculateTurn.
                 CaptureCard(x , y- 1, RootPlayer);
                 if (Rules.GameRule_Combo)
                     CalculateTurn(x, y - 1, RootPlayer, true);
@@ -3947,13 +3943,13 @@ namespace Duodecad
                                 GameBoard[x, y].ElementalEffect = CARD_ELEMENTS.NONE;
                                 break;
                             case CARD_ELEMENTS.SHADOW:
-                                BlendModeOverride Test = new BlendModeOverride();
-                                Test.AlphaBlendEnable = true;
-                                Test.BlendFunc = Microsoft.Xna.Framework.Graphics.BlendFunction.Add;
-                                Test.DestinationBlend = Blend.InverseSourceAlpha;
-                                Test.SourceBlend = Blend.SourceAlpha;
-                                Test.DepthBufferWriteEnable = false;
-                                SystemVars.g_ParticleSystem.CreateRandomMoveEffect("DATA_2D/ShadowEffect", new Vector3(0.01f, 0.01f, 0.0f), new Vector3(GameBoard[x, y].Xpos - 1.25f, GameBoard[x, y].Ypos + 1.75f, 0.3f), new Vector2(2.5f, 3.5f), 1.3f, 1200, 2.7f, new Vector3(0, 0, 0.03f), Test);
+                                BlendModeOverride ShadowBlend = new BlendModeOverride();
+                                ShadowBlend.AlphaBlendEnable = true;
+                                ShadowBlend.BlendFunc = Microsoft.Xna.Framework.Graphics.BlendFunction.Add;
+                                ShadowBlend.DestinationBlend = Blend.InverseSourceAlpha;
+                                ShadowBlend.SourceBlend = Blend.SourceAlpha;
+                                ShadowBlend.DepthBufferWriteEnable = false;
+                                SystemVars.g_ParticleSystem.CreateRandomMoveEffect("DATA_2D/ShadowEffect", new Vector3(0.01f, 0.01f, 0.0f), new Vector3(GameBoard[x, y].Xpos - 1.25f, GameBoard[x, y].Ypos + 1.75f, 0.3f), new Vector2(2.5f, 3.5f), 1.3f, 1200, 2.7f, new Vector3(0, 0, 0.03f), ShadowBlend);
                                 GameBoard[x, y].ElementalEffect = CARD_ELEMENTS.NONE;
                                 break;
                         }
