@@ -15,7 +15,6 @@ namespace Duodecad
 
         public static void InitEffects()
         {
-            GraphicsDeviceManager Gfx = SystemVars.g_MainDevice;
         }
     }
 }
