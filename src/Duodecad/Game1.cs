@@ -110,9 +110,8 @@ namespace Duodecad
                             GettingStorageDevice = true;
                         }
                     }
-                    catch (Exception E)
+                    catch (Exception)
                     {
-                        String Debug = E.Message;
                         NeedStorageDevice = true;
                         GettingStorageDevice = false;
                     }
@@ -174,9 +173,8 @@ namespace Duodecad
                             GettingStorageDevice2 = true;
                         }
                     }
-                    catch (Exception E)
+                    catch (Exception)
                     {
-                        String Debug = E.Message;
                         NeedStorageDevice2 = true;
                         GettingStorageDevice2 = false;
                     }
@@ -239,7 +237,6 @@ namespace Duodecad
             SystemVars.g_CardOverlay = CardMsgOverlay;
             string ContentRoot;
 
-            ContentRoot = "Content";
             ContentRoot = "Content";
 
 
@@ -744,8 +741,6 @@ namespace Duodecad
                 base.Update(gameTime);
                 return;
             }
-
-            bool guideVisible = Guide.IsVisible;
 
             // With ProfileOverride set, g_PlayerOneProfile is dereferenced without a null check,
             // so the override path relies on OverrideSignIn having created it in Initialize.
