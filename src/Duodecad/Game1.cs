@@ -121,15 +121,15 @@ namespace Duodecad
                 {
                     if (GettingStorageDevice && StorageBrowserResult.IsCompleted)
                     {
-                         StorageDevice teh_device = StorageDevice.EndShowSelector(StorageBrowserResult);
+                         StorageDevice SelectedDevice = StorageDevice.EndShowSelector(StorageBrowserResult);
 
                          // A null result means the player cancelled, so a device is still needed
                          // and the selector reopens on a later A press.
-                         if (teh_device != null)
+                         if (SelectedDevice != null)
                          {
-                             if (teh_device.IsConnected)
+                             if (SelectedDevice.IsConnected)
                              {
-                                 SystemVars.g_StorageDevice = teh_device;
+                                 SystemVars.g_StorageDevice = SelectedDevice;
                                  NeedStorageDevice = false;
                              }
                              GettingStorageDevice = false;
@@ -184,14 +184,14 @@ namespace Duodecad
                 {
                     if (GettingStorageDevice2 && StorageBrowserResult.IsCompleted)
                     {
-                        StorageDevice teh_device = StorageDevice.EndShowSelector(StorageBrowserResult);
-                        if (teh_device != null)
+                        StorageDevice SelectedDevice = StorageDevice.EndShowSelector(StorageBrowserResult);
+                        if (SelectedDevice != null)
                         {
-                            if (teh_device.IsConnected)
+                            if (SelectedDevice.IsConnected)
                             {
-                                SystemVars.g_StorageDevice2 = teh_device;
+                                SystemVars.g_StorageDevice2 = SelectedDevice;
                                 NeedStorageDevice2 = false;
-                                SystemVars.DeviceString2 = teh_device.ToString();
+                                SystemVars.DeviceString2 = SelectedDevice.ToString();
                             }
                             GettingStorageDevice2 = false;
                         }
@@ -1204,8 +1204,8 @@ namespace Duodecad
                         {
                             if (GettingStorageDevice2 == false)
                             {
-                                GamePadState gamePad1State = GamePad.GetState(Player);
-                                if (gamePad1State.Buttons.A == ButtonState.Pressed)
+                                GamePadState gamePad2State = GamePad.GetState(Player);
+                                if (gamePad2State.Buttons.A == ButtonState.Pressed)
                                 {
                                     SystemVars.g_PlayerTwoIndex = Player;
                                     SystemVars.g_PlayerTwoIndexValid = true;
