@@ -999,7 +999,7 @@ namespace Duodecad
                         TestCard2 = MainDeck.GetRandomCard();
                     }
                     SystemVars.g_PlayerOneProfile.StorePlayerCard(TestCard2);
-                    SystemVars.g_PlayerOneProfile.GamesTillLevel8Prize = 20;
+                    SystemVars.g_PlayerOneProfile.GamesTillLevel8Prize = DuoProfile.GAMES_FOR_LEVEL_8_PRIZE;
                 }
                 if (SystemVars.g_PlayerOneProfile.GamesTillLevel9Prize <= 0)
                 {
@@ -1011,7 +1011,7 @@ namespace Duodecad
                         TestCard2 = MainDeck.GetRandomCard();
                     }
                     SystemVars.g_PlayerOneProfile.StorePlayerCard(TestCard2);
-                    SystemVars.g_PlayerOneProfile.GamesTillLevel9Prize = 20;
+                    SystemVars.g_PlayerOneProfile.GamesTillLevel9Prize = DuoProfile.GAMES_FOR_LEVEL_9_PRIZE;
                 }
                 if (SystemVars.g_PlayerOneProfile.GamesTillLevel10Prize <= 0)
                 {
@@ -1022,7 +1022,7 @@ namespace Duodecad
                         TestCard2 = MainDeck.GetRandomCard();
                     }
                     SystemVars.g_PlayerOneProfile.StorePlayerCard(TestCard2);
-                    SystemVars.g_PlayerOneProfile.GamesTillLevel10Prize = 50;
+                    SystemVars.g_PlayerOneProfile.GamesTillLevel10Prize = DuoProfile.GAMES_FOR_LEVEL_10_PRIZE;
                 }
             }
             if (SystemVars.g_PlayerTwoProfile != null)
@@ -1038,7 +1038,7 @@ namespace Duodecad
                         TestCard2 = MainDeck.GetRandomCard();
                     }
                     SystemVars.g_PlayerTwoProfile.StorePlayerCard(TestCard2);
-                    SystemVars.g_PlayerTwoProfile.GamesTillLevel8Prize = 20;
+                    SystemVars.g_PlayerTwoProfile.GamesTillLevel8Prize = DuoProfile.GAMES_FOR_LEVEL_8_PRIZE;
                 }
                 if (SystemVars.g_PlayerTwoProfile.GamesTillLevel9Prize <= 0)
                 {
@@ -1051,7 +1051,7 @@ namespace Duodecad
                         TestCard2 = MainDeck.GetRandomCard();
                     }
                     SystemVars.g_PlayerTwoProfile.StorePlayerCard(TestCard2);
-                    SystemVars.g_PlayerTwoProfile.GamesTillLevel9Prize = 20;
+                    SystemVars.g_PlayerTwoProfile.GamesTillLevel9Prize = DuoProfile.GAMES_FOR_LEVEL_9_PRIZE;
                 }
                 if (SystemVars.g_PlayerTwoProfile.GamesTillLevel10Prize <= 0)
                 {
@@ -1062,7 +1062,7 @@ namespace Duodecad
                         TestCard2 = MainDeck.GetRandomCard();
                     }
                     SystemVars.g_PlayerTwoProfile.StorePlayerCard(TestCard2);
-                    SystemVars.g_PlayerTwoProfile.GamesTillLevel10Prize = 50;
+                    SystemVars.g_PlayerTwoProfile.GamesTillLevel10Prize = DuoProfile.GAMES_FOR_LEVEL_10_PRIZE;
                 }
             }
             // ReselectDevice alone enters this block, before any device may exist, so it is tested
