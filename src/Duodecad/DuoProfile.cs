@@ -887,7 +887,7 @@ namespace Duodecad
             }
             return UniqueNames.Count;
         }
-        public void ClearPlayedCards()
+        public void ClearOwnedCards()
         {
             if (PlayerOwnedCards != null)
             {

@@ -502,7 +502,7 @@ namespace Duodecad
              {
                  SystemVars.g_CardOverlay.DisableOverlay();
 
-                 SystemVars.g_PlayerOneProfile.ClearPlayedCards();
+                 SystemVars.g_PlayerOneProfile.ClearOwnedCards();
 
                  for (int C = 0; C < MainDeck.AllCards.Count; C++)
                  {
@@ -591,7 +591,7 @@ namespace Duodecad
              {
                  SystemVars.g_CardOverlay.DisableOverlay();
 
-                 SystemVars.g_PlayerTwoProfile.ClearPlayedCards();
+                 SystemVars.g_PlayerTwoProfile.ClearOwnedCards();
 
                  for (int C = 0; C < MainDeck.AllCards.Count; C++)
                  {
@@ -933,7 +933,7 @@ namespace Duodecad
                         {
                             SystemVars.g_CardOverlay.DisableOverlay();
 
-                            SystemVars.g_PlayerOneProfile.ClearPlayedCards();
+                            SystemVars.g_PlayerOneProfile.ClearOwnedCards();
 
                             for (int C = 0; C < MainDeck.AllCards.Count; C++)
                             {
