@@ -118,8 +118,6 @@ namespace Duodecad
        /// </summary>
        public void AddCardToDeck(GameCard card)
        {
-           bool Added = false;
-           
            if (card == null)
            {
                return;
@@ -130,7 +128,6 @@ namespace Duodecad
                if (DeckCards[i] == null && card != null)
                {
                    DeckCards[i] = card.Clone();
-                   Added = true;
                    break;
                }
            }
@@ -599,7 +596,6 @@ namespace Duodecad
             System.IO.Stream stream = null;
             System.IO.BinaryWriter writer = null;
             string Path = "";
-            bool ProblemsLoading = false;
             StorageContainer dc = null;
 
             try
@@ -733,7 +729,6 @@ namespace Duodecad
                     dc.Dispose();
                 SystemVars.g_DialogText = "ERR.1c: " + e.Message;
                 SystemVars.g_BlockingDialogShow = true;
-                ProblemsLoading = true;
             }
         }
 
