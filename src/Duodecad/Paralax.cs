@@ -128,10 +128,10 @@ namespace Duodecad
             if (this.ParalaxTexture == null)
                 return;
 
-            float Debug_Var_1 = 0.833f * ((p1Score - p2Score) / 10.0f);
-            float Debug_Var_2 = 0.833f * ((p2Score - p1Score) / 10.0f);
+            float GreenShift = 0.833f * ((p1Score - p2Score) / 10.0f);
+            float RedShift = 0.833f * ((p2Score - p1Score) / 10.0f);
 
-            RenderColour = new Color(Debug_Var_2 + 0.5f, Debug_Var_1 + 0.5f, 0.0f);
+            RenderColour = new Color(RedShift + 0.5f, GreenShift + 0.5f, 0.0f);
             // During a flash or its fade the new tint is only stored, and the fade settles on it.
             if (FlashNow == false && FlashFade == false)
                 FinalColor = RenderColour;
