@@ -16,10 +16,10 @@ namespace Duodecad
         public bool IsLost;
         public string CardName = "";
 
-        public CardMessage(bool L, string C)
+        public CardMessage(bool Lost, string Name)
         {
-            IsLost = L;
-            CardName = C;
+            IsLost = Lost;
+            CardName = Name;
         }
     }
 
