@@ -188,7 +188,7 @@ namespace Duodecad
                 // Each entry may hold several lines split on '\n', all spaced by the tallest
                 // line's height.
                 String[] Lines = TextBatch[i].Text.Split('\n');
-                int PointY2 = 0;
+                int LineOffsetY = 0;
                 int MaxLineHeight = 0;
                 int LineHeight = 0;
 
@@ -245,7 +245,7 @@ namespace Duodecad
                     {
                         case TEXT_ALIGN.ALIGN_LEFT:
                             PointX = TextBatch[i].LineX;
-                            PointY = TextBatch[i].LineY + PointY2;
+                            PointY = TextBatch[i].LineY + LineOffsetY;
                             break;
 
                         // Center subtracts half the width and right subtracts all of it, so LineX
@@ -253,12 +253,12 @@ namespace Duodecad
                         // at 340 and right at 280.
                         case TEXT_ALIGN.ALIGN_CENTER:
                             PointX = TextBatch[i].LineX - (StringLength / 2);
-                            PointY = TextBatch[i].LineY + PointY2;
+                            PointY = TextBatch[i].LineY + LineOffsetY;
                             break;
 
                         case TEXT_ALIGN.ALIGN_RIGHT:
                             PointX = TextBatch[i].LineX - StringLength;
-                            PointY = TextBatch[i].LineY + PointY2;
+                            PointY = TextBatch[i].LineY + LineOffsetY;
                             break;
                     }
 
@@ -315,9 +315,9 @@ namespace Duodecad
                             { ; } //ignore this element
                         }
                     }
-                    PointY2 += MaxLineHeight;
+                    LineOffsetY += MaxLineHeight;
                     // Lines overlap by 9 px; e.g. a 30 px tallest line spaces lines 21 px apart.
-                    PointY2 -= 9;
+                    LineOffsetY -= 9;
                 }
             }
             TextPanel.End();
@@ -370,7 +370,7 @@ namespace Duodecad
                 // of the line length.
                 if (GetTextWidth(GlobalFont, TempText) > MaxWidthInPixels)
                 {
-                    int WidthTest = 0;
+                    int CharsAfterSpace = 0;
                     if (TempText.Contains(" ") == true)
                     {
                         for (int j = TempText.Length - 1; j >= 0; j--)
@@ -383,10 +383,10 @@ namespace Duodecad
                                 TempText = TempText.Substring(0, j);
                                 ReturnVal = ReturnVal + TempText + "\n";
                                 TempText = "";
-                                i -= WidthTest;
+                                i -= CharsAfterSpace;
                                 break;
                             }
-                            WidthTest++;
+                            CharsAfterSpace++;
                         }
                     }
                     else if (TempText.Length > 1)
