@@ -38,8 +38,7 @@ namespace Duodecad
                 ActiveCamera.CameraProjectionMatrix, ActiveCamera.CameraViewMatrix,
                 Matrix.Identity);
 
-            Vector2 pos = new Vector2(oV.X, oV.Y);
-            return pos;
+            return new Vector2(oV.X, oV.Y);
         }
 
         public static BinaryReader CreateSafeBinaryReader(FileStream fs)
@@ -81,7 +80,6 @@ namespace Duodecad
             if (GfxDev.DisplayMode.Width < 1280 && GfxDev.DisplayMode.Height < 720)
                 result = false;
 
-            // Check for 1280x720
             return result;
         }
     }
