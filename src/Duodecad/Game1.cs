@@ -110,9 +110,8 @@ namespace Duodecad
                             GettingStorageDevice = true;
                         }
                     }
-                    catch (Exception E)
+                    catch (Exception)
                     {
-                        String Debug = E.Message;
                         NeedStorageDevice = true;
                         GettingStorageDevice = false;
                     }
@@ -122,15 +121,15 @@ namespace Duodecad
                 {
                     if (GettingStorageDevice && StorageBrowserResult.IsCompleted)
                     {
-                         StorageDevice teh_device = StorageDevice.EndShowSelector(StorageBrowserResult);
+                         StorageDevice SelectedDevice = StorageDevice.EndShowSelector(StorageBrowserResult);
 
                          // A null result means the player cancelled, so a device is still needed
                          // and the selector reopens on a later A press.
-                         if (teh_device != null)
+                         if (SelectedDevice != null)
                          {
-                             if (teh_device.IsConnected)
+                             if (SelectedDevice.IsConnected)
                              {
-                                 SystemVars.g_StorageDevice = teh_device;
+                                 SystemVars.g_StorageDevice = SelectedDevice;
                                  NeedStorageDevice = false;
                              }
                              GettingStorageDevice = false;
@@ -174,9 +173,8 @@ namespace Duodecad
                             GettingStorageDevice2 = true;
                         }
                     }
-                    catch (Exception E)
+                    catch (Exception)
                     {
-                        String Debug = E.Message;
                         NeedStorageDevice2 = true;
                         GettingStorageDevice2 = false;
                     }
@@ -186,14 +184,14 @@ namespace Duodecad
                 {
                     if (GettingStorageDevice2 && StorageBrowserResult.IsCompleted)
                     {
-                        StorageDevice teh_device = StorageDevice.EndShowSelector(StorageBrowserResult);
-                        if (teh_device != null)
+                        StorageDevice SelectedDevice = StorageDevice.EndShowSelector(StorageBrowserResult);
+                        if (SelectedDevice != null)
                         {
-                            if (teh_device.IsConnected)
+                            if (SelectedDevice.IsConnected)
                             {
-                                SystemVars.g_StorageDevice2 = teh_device;
+                                SystemVars.g_StorageDevice2 = SelectedDevice;
                                 NeedStorageDevice2 = false;
-                                SystemVars.DeviceString2 = teh_device.ToString();
+                                SystemVars.DeviceString2 = SelectedDevice.ToString();
                             }
                             GettingStorageDevice2 = false;
                         }
@@ -239,7 +237,6 @@ namespace Duodecad
             SystemVars.g_CardOverlay = CardMsgOverlay;
             string ContentRoot;
 
-            ContentRoot = "Content";
             ContentRoot = "Content";
 
 
@@ -505,7 +502,7 @@ namespace Duodecad
              {
                  SystemVars.g_CardOverlay.DisableOverlay();
 
-                 SystemVars.g_PlayerOneProfile.ClearPlayedCards();
+                 SystemVars.g_PlayerOneProfile.ClearOwnedCards();
 
                  for (int C = 0; C < MainDeck.AllCards.Count; C++)
                  {
@@ -594,7 +591,7 @@ namespace Duodecad
              {
                  SystemVars.g_CardOverlay.DisableOverlay();
 
-                 SystemVars.g_PlayerTwoProfile.ClearPlayedCards();
+                 SystemVars.g_PlayerTwoProfile.ClearOwnedCards();
 
                  for (int C = 0; C < MainDeck.AllCards.Count; C++)
                  {
@@ -744,8 +741,6 @@ namespace Duodecad
                 base.Update(gameTime);
                 return;
             }
-
-            bool guideVisible = Guide.IsVisible;
 
             // With ProfileOverride set, g_PlayerOneProfile is dereferenced without a null check,
             // so the override path relies on OverrideSignIn having created it in Initialize.
@@ -938,7 +933,7 @@ namespace Duodecad
                         {
                             SystemVars.g_CardOverlay.DisableOverlay();
 
-                            SystemVars.g_PlayerOneProfile.ClearPlayedCards();
+                            SystemVars.g_PlayerOneProfile.ClearOwnedCards();
 
                             for (int C = 0; C < MainDeck.AllCards.Count; C++)
                             {
@@ -1004,7 +999,7 @@ namespace Duodecad
                         TestCard2 = MainDeck.GetRandomCard();
                     }
                     SystemVars.g_PlayerOneProfile.StorePlayerCard(TestCard2);
-                    SystemVars.g_PlayerOneProfile.GamesTillLevel8Prize = 20;
+                    SystemVars.g_PlayerOneProfile.GamesTillLevel8Prize = DuoProfile.GAMES_FOR_LEVEL_8_PRIZE;
                 }
                 if (SystemVars.g_PlayerOneProfile.GamesTillLevel9Prize <= 0)
                 {
@@ -1016,7 +1011,7 @@ namespace Duodecad
                         TestCard2 = MainDeck.GetRandomCard();
                     }
                     SystemVars.g_PlayerOneProfile.StorePlayerCard(TestCard2);
-                    SystemVars.g_PlayerOneProfile.GamesTillLevel9Prize = 20;
+                    SystemVars.g_PlayerOneProfile.GamesTillLevel9Prize = DuoProfile.GAMES_FOR_LEVEL_9_PRIZE;
                 }
                 if (SystemVars.g_PlayerOneProfile.GamesTillLevel10Prize <= 0)
                 {
@@ -1027,7 +1022,7 @@ namespace Duodecad
                         TestCard2 = MainDeck.GetRandomCard();
                     }
                     SystemVars.g_PlayerOneProfile.StorePlayerCard(TestCard2);
-                    SystemVars.g_PlayerOneProfile.GamesTillLevel10Prize = 50;
+                    SystemVars.g_PlayerOneProfile.GamesTillLevel10Prize = DuoProfile.GAMES_FOR_LEVEL_10_PRIZE;
                 }
             }
             if (SystemVars.g_PlayerTwoProfile != null)
@@ -1043,7 +1038,7 @@ namespace Duodecad
                         TestCard2 = MainDeck.GetRandomCard();
                     }
                     SystemVars.g_PlayerTwoProfile.StorePlayerCard(TestCard2);
-                    SystemVars.g_PlayerTwoProfile.GamesTillLevel8Prize = 20;
+                    SystemVars.g_PlayerTwoProfile.GamesTillLevel8Prize = DuoProfile.GAMES_FOR_LEVEL_8_PRIZE;
                 }
                 if (SystemVars.g_PlayerTwoProfile.GamesTillLevel9Prize <= 0)
                 {
@@ -1056,7 +1051,7 @@ namespace Duodecad
                         TestCard2 = MainDeck.GetRandomCard();
                     }
                     SystemVars.g_PlayerTwoProfile.StorePlayerCard(TestCard2);
-                    SystemVars.g_PlayerTwoProfile.GamesTillLevel9Prize = 20;
+                    SystemVars.g_PlayerTwoProfile.GamesTillLevel9Prize = DuoProfile.GAMES_FOR_LEVEL_9_PRIZE;
                 }
                 if (SystemVars.g_PlayerTwoProfile.GamesTillLevel10Prize <= 0)
                 {
@@ -1067,7 +1062,7 @@ namespace Duodecad
                         TestCard2 = MainDeck.GetRandomCard();
                     }
                     SystemVars.g_PlayerTwoProfile.StorePlayerCard(TestCard2);
-                    SystemVars.g_PlayerTwoProfile.GamesTillLevel10Prize = 50;
+                    SystemVars.g_PlayerTwoProfile.GamesTillLevel10Prize = DuoProfile.GAMES_FOR_LEVEL_10_PRIZE;
                 }
             }
             // ReselectDevice alone enters this block, before any device may exist, so it is tested
@@ -1209,8 +1204,8 @@ namespace Duodecad
                         {
                             if (GettingStorageDevice2 == false)
                             {
-                                GamePadState gamePad1State = GamePad.GetState(Player);
-                                if (gamePad1State.Buttons.A == ButtonState.Pressed)
+                                GamePadState gamePad2State = GamePad.GetState(Player);
+                                if (gamePad2State.Buttons.A == ButtonState.Pressed)
                                 {
                                     SystemVars.g_PlayerTwoIndex = Player;
                                     SystemVars.g_PlayerTwoIndexValid = true;
