@@ -107,14 +107,14 @@ namespace Duodecad
             HS_Text.AddText(LocalLanguage.ProfileStatsCurrency, 325, 380, Color.White, true);
 
             // Each count is drawn at x = 585, on the same row as its label at x = 325.
-            int i = SystemVars.g_PlayerOneProfile.GetGamesPlayed();
-            HS_Text.AddText(i.ToString(), 585, 280, Color.White, false);
+            int GamesPlayed = SystemVars.g_PlayerOneProfile.GetGamesPlayed();
+            HS_Text.AddText(GamesPlayed.ToString(), 585, 280, Color.White, false);
 
-            int u = SystemVars.g_PlayerOneProfile.GetGamesWon();
-            HS_Text.AddText(u.ToString(), 585, 305, Color.White, false);
+            int GamesWon = SystemVars.g_PlayerOneProfile.GetGamesWon();
+            HS_Text.AddText(GamesWon.ToString(), 585, 305, Color.White, false);
 
-            int d = SystemVars.g_PlayerOneProfile.GetGamesDrawn();
-            HS_Text.AddText(d.ToString(), 585, 330, Color.White, false);
+            int GamesDrawn = SystemVars.g_PlayerOneProfile.GetGamesDrawn();
+            HS_Text.AddText(GamesDrawn.ToString(), 585, 330, Color.White, false);
 
             // Shows the total owned card count followed by the unique count in brackets, for
             // example "40 (12 Unique)".
