@@ -105,17 +105,17 @@ namespace Duodecad
                 }
             }
 
-            string stmp = LocalLanguage.ShopInfoString.Replace("%CREDITS%", SystemVars.g_PlayerOneProfile.GetCurrency().ToString());
-            string stmp2 = LocalLanguage.ShopInfoString2.Replace("%CARDLVL%", ((float)MAX_CARD_LEVEL + LevelBonus).ToString());
+            string CreditsText = LocalLanguage.ShopInfoString.Replace("%CREDITS%", SystemVars.g_PlayerOneProfile.GetCurrency().ToString());
+            string CardLevelText = LocalLanguage.ShopInfoString2.Replace("%CARDLVL%", ((float)MAX_CARD_LEVEL + LevelBonus).ToString());
             if (SystemVars.g_UseBigFonts)
             {
-                HS_Text.AddText(stmp, 960, 490, Color.White, HS_Text.TEXT_ALIGN.ALIGN_RIGHT, true);
+                HS_Text.AddText(CreditsText, 960, 490, Color.White, HS_Text.TEXT_ALIGN.ALIGN_RIGHT, true);
             }
             else
             {
-                HS_Text.AddText(stmp, 960, 497, Color.White, HS_Text.TEXT_ALIGN.ALIGN_RIGHT, true);
+                HS_Text.AddText(CreditsText, 960, 497, Color.White, HS_Text.TEXT_ALIGN.ALIGN_RIGHT, true);
             }
-            HS_Text.AddText(stmp2, 525, 161, Color.White, true);
+            HS_Text.AddText(CardLevelText, 525, 161, Color.White, true);
 
             // The simple-font setting is checked after the big-font setting, so it overrides it
             // for these headers.
@@ -166,18 +166,18 @@ namespace Duodecad
                 }
                 HS_Text.AddText(CardsAvailiable[i + ListScroll].CardName, 325, 250 + (i * 21), DrawColor, true);
                 // Price is level × 1.5 × 1000; for example, a level 3 card shows 4500.
-                float Tmp = (((int)CardsAvailiable[i + ListScroll].CardBorder + 1) * 1.5f) * 1000;
-                HS_Text.AddText(Tmp.ToString(), 525, 250 + (i * 21), DrawColor, true);
-                int Tmp2 = (int)CardsAvailiable[i + ListScroll].CardBorder + 1;
-                HS_Text.AddText(Tmp2.ToString(), 610, 250 + (i * 21), DrawColor, true);
+                float Price = (((int)CardsAvailiable[i + ListScroll].CardBorder + 1) * 1.5f) * 1000;
+                HS_Text.AddText(Price.ToString(), 525, 250 + (i * 21), DrawColor, true);
+                int Level = (int)CardsAvailiable[i + ListScroll].CardBorder + 1;
+                HS_Text.AddText(Level.ToString(), 610, 250 + (i * 21), DrawColor, true);
             }
             // Turns the window row into an index in the full list.
-            int Temp = SelectedCard + ListScroll;
+            int SelectedListIndex = SelectedCard + ListScroll;
             HS_Text.AddText(LocalLanguage.ShopCardElement, 710, 250, Color.White, true);
-            HS_Text.AddText(CardsAvailiable[Temp].CardElement.ToString(), 710, 271, Color.White, true);
+            HS_Text.AddText(CardsAvailiable[SelectedListIndex].CardElement.ToString(), 710, 271, Color.White, true);
             HS_Text.AddText(LocalLanguage.ShopCardValues, 710, 315, Color.White, true);
-            HS_Text.AddText("N: " + CardsAvailiable[Temp].NorthValue.ToString() + " E: " + CardsAvailiable[Temp].EastValue.ToString() + " S: " + CardsAvailiable[Temp].SouthValue.ToString() + " W: " + CardsAvailiable[Temp].WestValue.ToString(), 710, 336, Color.White, true);
-            HS_Text.AddText("Number Owned: " + SystemVars.g_PlayerOneProfile.GetCardCount(CardsAvailiable[Temp]),710,380,Color.White,true);
+            HS_Text.AddText("N: " + CardsAvailiable[SelectedListIndex].NorthValue.ToString() + " E: " + CardsAvailiable[SelectedListIndex].EastValue.ToString() + " S: " + CardsAvailiable[SelectedListIndex].SouthValue.ToString() + " W: " + CardsAvailiable[SelectedListIndex].WestValue.ToString(), 710, 336, Color.White, true);
+            HS_Text.AddText("Number Owned: " + SystemVars.g_PlayerOneProfile.GetCardCount(CardsAvailiable[SelectedListIndex]),710,380,Color.White,true);
 
             // Button captions use the same font rules as the list.
             if (SystemVars.g_UseBigFonts)
@@ -218,14 +218,14 @@ namespace Duodecad
                 // again.
                 if (KeyTrap == false)
                 {
-                    int tmp = (int)((((int)CardsAvailiable[SelectedCard + ListScroll].CardBorder + 1) * 1.5f) * 1000);
-                    if (tmp <= SystemVars.g_PlayerOneProfile.GetCurrency())
+                    int Price = (int)((((int)CardsAvailiable[SelectedCard + ListScroll].CardBorder + 1) * 1.5f) * 1000);
+                    if (Price <= SystemVars.g_PlayerOneProfile.GetCurrency())
                     {
                         // The card is stored before the credits are taken, and the profile is
                         // saved only after both steps, so the saved file holds the card and the
                         // new balance together.
                         SystemVars.g_PlayerOneProfile.StorePlayerCard(CardsAvailiable[SelectedCard + ListScroll]);
-                        SystemVars.g_PlayerOneProfile.RemoveCurrency(tmp);
+                        SystemVars.g_PlayerOneProfile.RemoveCurrency(Price);
                         KeyTrap = true;
                         if (SystemVars.g_PlayerOneProfile != null)
                         {
