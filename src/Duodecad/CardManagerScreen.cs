@@ -173,7 +173,7 @@ namespace Duodecad
             }
 
             HS_Text.AddText("Master Card List", 630, 215, Color.White, true);
-            for( int i = 0; i < 9; i++ )
+            for( int i = 0; i < MainListSize; i++ )
             {
                 // This assumes the master deck holds at least nine cards; Process clamps
                 // ScrollIndex to between 0 and total cards minus 9.
