@@ -1261,8 +1261,8 @@ namespace Duodecad
         /// Index 0 drives the XACT variable InteractiveMusic_Layer2 and index 1 drives
         /// InteractiveMusic_Layer3. Both arrays have the iNumLayers entries.
         /// </summary>
-        private static float[] MenuBgmVolumeLayers = new float[2];
-        private static float[] MenuBgmRequestedVolumeLayers = new float[2];
+        private static float[] MenuBgmVolumeLayers = new float[iNumLayers];
+        private static float[] MenuBgmRequestedVolumeLayers = new float[iNumLayers];
         private static float MenuBgmVolumeFadeSpeed = 1.3f;
         /// <summary>
         /// Public so other code can see or clear a pending fade-driven screen change.
