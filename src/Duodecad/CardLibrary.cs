@@ -194,10 +194,10 @@ namespace Duodecad
         }
 
         /// <summary>
-        /// ax is the horizontal analog value; in preview mode each call turns the card by ax times
-        /// 4 degrees.
+        /// AnalogX is the horizontal analog value; in preview mode each call turns the card by AnalogX
+        /// times 4 degrees.
         /// </summary>
-        public LIBRARY_SCREEN_RETURN_TYPES Process(INPUT_ACTIONS Input, float ax, float ay)
+        public LIBRARY_SCREEN_RETURN_TYPES Process(INPUT_ACTIONS Input, float AnalogX, float AnalogY)
         {
             if (!this.InitSuccess)
                 return LIBRARY_SCREEN_RETURN_TYPES.NULL;
@@ -230,7 +230,7 @@ namespace Duodecad
                 // rotates only around Y.
                 CardPreviewObject.PositionObject(0f, 0f, 7f);
                 CardPreviewObject.Rotation.Y = MathHelper.ToRadians(
-                    UtilityFunctions.WrapValue(MathHelper.ToDegrees(CardPreviewObject.Rotation.Y) - ax * 4.0f));
+                    UtilityFunctions.WrapValue(MathHelper.ToDegrees(CardPreviewObject.Rotation.Y) - AnalogX * 4.0f));
             }
             else
             {
