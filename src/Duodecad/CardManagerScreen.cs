@@ -402,11 +402,11 @@ namespace Duodecad
                     WaitingForDialog = true;
                     //yea... that's an option, so pop up our dialog
 
-                    List<String> DeleteCard = new List<string>();
-                    DeleteCard.Add("Ok");
-                    DeleteCard.Add("Cancel");
+                    List<String> DeleteDeckButtons = new List<string>();
+                    DeleteDeckButtons.Add("Ok");
+                    DeleteDeckButtons.Add("Cancel");
 
-                    Guide.BeginShowMessageBox("Delete Custom Deck", "Are you sure you want to delete this deck?", DeleteCard, 0, MessageBoxIcon.Alert, GetMBResult, null);
+                    Guide.BeginShowMessageBox("Delete Custom Deck", "Are you sure you want to delete this deck?", DeleteDeckButtons, 0, MessageBoxIcon.Alert, GetMBResult, null);
                 }
 
             }
