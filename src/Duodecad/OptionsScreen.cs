@@ -62,12 +62,12 @@ public void DrawScreen()
     HS_Text.SetTextFont(HS_Text.MenuHeaderFont);
     HS_Text.AddText("Game Options", 302, 140, Color.White, true);
 
-    string TempSfxText = "Off";
+    string SfxText = "Off";
     string StandardFontText = "Big Fonts";
     string BloomOption = "Yes";
     if( SystemVars.g_SfxEnabled == true )
     {
-        TempSfxText = "On";
+        SfxText = "On";
     }
 
     if( SystemVars.g_UseBigFonts == false )
@@ -119,11 +119,11 @@ public void DrawScreen()
 
     if( SelectedItem == 1 )
     {
-        HS_Text.AddText("Sound Effects: " + TempSfxText, 310, 320, Color.Violet);
+        HS_Text.AddText("Sound Effects: " + SfxText, 310, 320, Color.Violet);
     }
     else
     {
-        HS_Text.AddText("Sound Effects: " + TempSfxText, 310, 320, Color.White);
+        HS_Text.AddText("Sound Effects: " + SfxText, 310, 320, Color.White);
     }
 
     HS_Text.AddText("Visibility Options [Press Start to Set Recommend Settings]", 310, 360, Color.White, true);
