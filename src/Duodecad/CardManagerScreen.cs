@@ -1,6 +1,6 @@
 #region File Description
 //-----------------------------------------------------------------------------
-// GameScreenCardManager.cs
+// CardManagerScreen.cs
 //-----------------------------------------------------------------------------
 #endregion
 
@@ -173,7 +173,7 @@ namespace Duodecad
             }
 
             HS_Text.AddText("Master Card List", 630, 215, Color.White, true);
-            for( int i = 0; i < 9; i++ )
+            for( int i = 0; i < MainListSize; i++ )
             {
                 // This assumes the master deck holds at least nine cards; Process clamps
                 // ScrollIndex to between 0 and total cards minus 9.
@@ -402,11 +402,11 @@ namespace Duodecad
                     WaitingForDialog = true;
                     //yea... that's an option, so pop up our dialog
 
-                    List<String> DeleteCard = new List<string>();
-                    DeleteCard.Add("Ok");
-                    DeleteCard.Add("Cancel");
+                    List<String> DeleteDeckButtons = new List<string>();
+                    DeleteDeckButtons.Add("Ok");
+                    DeleteDeckButtons.Add("Cancel");
 
-                    Guide.BeginShowMessageBox("Delete Custom Deck", "Are you sure you want to delete this deck?", DeleteCard, 0, MessageBoxIcon.Alert, GetMBResult, null);
+                    Guide.BeginShowMessageBox("Delete Custom Deck", "Are you sure you want to delete this deck?", DeleteDeckButtons, 0, MessageBoxIcon.Alert, GetMBResult, null);
                 }
 
             }
