@@ -23,11 +23,11 @@ namespace SyvoNia
 
         public float Length()
         {
-            float num;
+            float lengthSquared;
             // The squares are summed in int, so components beyond about 32767 overflow before the
             // square root.
-            num = (X * X) + (Y * Y);
-            return (float)Math.Sqrt(num);
+            lengthSquared = (X * X) + (Y * Y);
+            return (float)Math.Sqrt(lengthSquared);
         }
 
         public static Vector2_I operator -(Vector2_I a, Vector2_I b)
