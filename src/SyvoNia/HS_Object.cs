@@ -221,9 +221,7 @@ namespace SyvoNia
             
             // The content manager caches assets by path, so loading the same path again returns
             // the same Model instance shared with other users of that manager.
-            Model LoadedModel = ActiveContentManager.Load<Model>(AssetPath);
-          
-            BaseModel = LoadedModel;
+            BaseModel = ActiveContentManager.Load<Model>(AssetPath);
             
             // Clear existing lists  
             if (MeshCustomData != null)
@@ -249,8 +247,6 @@ namespace SyvoNia
         public void SetCustomMeshData(string MeshName, Texture2D Texture, string CustomEffect)
         {
             string MeshNameLower = MeshName.ToLower();
-            string MeshNameFinal = "";
-            MeshNameFinal = MeshName;
             int MeshCustomDataRef = -1; // This is the number of the mesh in the internal list
             MeshProperties NewMeshData = new MeshProperties();
 
@@ -264,7 +260,7 @@ namespace SyvoNia
                 {
                     // Names are compared exactly, case included; the lowered copy is not used in
                     // the match.
-                    if (MeshCustomData[i].MeshName == MeshNameFinal)
+                    if (MeshCustomData[i].MeshName == MeshName)
                     {
                         MeshCustomDataRef = i;
                         // The stored entry is cloned and later written back as another clone, so
@@ -292,7 +288,7 @@ namespace SyvoNia
             }
 
             // Update and save mesh data
-            NewMeshData.MeshName = MeshNameFinal;
+            NewMeshData.MeshName = MeshName;
             // -1 means no existing entry matched, so a new one is appended; otherwise the entry is
             // replaced in place and keeps its list position.
             if (MeshCustomDataRef == -1)
@@ -771,17 +767,15 @@ namespace SyvoNia
                             // Set custom shader parameters
                             if (CustomShaderParams == true)
                             {
-                                string TempParamName = "";
                                 // Keys are copied to an array before the loop, so setting values
                                 // cannot disturb the dictionary while it is being walked.
                                 foreach (string MyKey in MeshShaderParameters[mesh.Name].Keys.ToArray<string>())
                                 {
-                                    TempParamName = MyKey;
                                     // Parameters missing from the shader are skipped, so one
                                     // stored parameter set can serve meshes whose effects differ.
-                                    if (ActiveMeshEffect.Parameters[TempParamName] != null)
+                                    if (ActiveMeshEffect.Parameters[MyKey] != null)
                                     {
-                                        ActiveMeshEffect.Parameters[TempParamName].SetValue(MeshShaderParameters[mesh.Name][TempParamName]);
+                                        ActiveMeshEffect.Parameters[MyKey].SetValue(MeshShaderParameters[mesh.Name][MyKey]);
                                     }
                                 }
                             }
