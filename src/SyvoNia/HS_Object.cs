@@ -828,8 +828,8 @@ namespace SyvoNia
             {
                 // The eye position is padded with W = 0, so a shader reading it as a 4-vector gets
                 // the camera point in X, Y and Z with a zero fourth term.
-                Vector4 tempse = new Vector4(camera.CameraPosition.X, camera.CameraPosition.Y, camera.CameraPosition.Z, 0.0f);
-                effect.Parameters.GetParameterBySemantic("EYEPOS").SetValue(tempse);
+                Vector4 EyePosition = new Vector4(camera.CameraPosition.X, camera.CameraPosition.Y, camera.CameraPosition.Z, 0.0f);
+                effect.Parameters.GetParameterBySemantic("EYEPOS").SetValue(EyePosition);
             }
 
             if (effect.Parameters.GetParameterBySemantic("WORLDVIEWPROJECTION") != null)
