@@ -5,7 +5,7 @@ namespace SyvoNia
 {
     /// <summary>
     /// A box whose front face is raised to make a slope. It uses the same 36-vertex, 12-triangle
-    /// layout as HS_Cube but owns its own vertex buffer.
+    /// layout as HS_Cube and, like it, owns its own vertex buffer.
     /// </summary>
     public class HS_Ramp
     {
@@ -32,7 +32,7 @@ namespace SyvoNia
             HeightOffset = RampHeightOffset;
             BuildShape();
             
-            // Unlike HS_Cube, each ramp creates its own buffer, so ramps never overwrite each
+            // Like each cube, each ramp creates its own buffer, so ramps never overwrite each
             // other's vertices.
             ShapeBuffer = new VertexBuffer(GfxDev, typeof(VertexPositionNormalTexture), ShapeVertices.Length, BufferUsage.None);
             ShapeBuffer.SetData(ShapeVertices);
