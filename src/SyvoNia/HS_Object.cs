@@ -13,10 +13,10 @@ namespace SyvoNia
     /// </summary>
     public class HS_Object3D
     {
+        BlendState OverrideBlendState = BlendState.AlphaBlend;
         /// <summary>
         /// Default blend state
         /// </summary>
-        BlendState OverrideBlendState = BlendState.AlphaBlend;
         BlendState DefaultBlendState = BlendState.AlphaBlend;
 
         // Object position and rotation
