@@ -1319,6 +1319,10 @@ namespace Duodecad
                         {
                             //reset game and init new one
                             CardEngine.ResetGame();
+                            // A Guest match leaves player two on pad One; a 2-profile match reads
+                            // the pad that signed in Profile Two.
+                            if (SystemVars.g_ActiveGameMode == CardGame.GAME_MODES.HOTSEAT_2)
+                                SystemVars.g_PlayerTwoIndex = Profile2Index;
                             CardEngine.InitDuoGame(SystemVars.g_ActiveGameMode, SystemVars.g_GameRules, MainDeck, MainCamera, Content, GraphicsDevice);
                         }
                         else

@@ -203,6 +203,10 @@ namespace Duodecad.Tests
                 p2.StorePlayerCard(gold);
                 SystemVars.g_CardOverlay.EnableOverlay();
                 int owned1 = p1.TotalOwnedCards(), owned2 = p2.TotalOwnedCards();
+                // A Guest match first, which shares pad One, left at its picker (B).
+                StartMatch(g, 1);
+                g.Press(Keys.RightShift, 30);
+                Assert.Equal(GAME_STATE.STATE_MENU, SystemVars.g_EngineState);
                 // Level row: no limit → 3 (left nine times); trade row: None → Direct (left).
                 StartMatch(g, 2, Enumerable.Repeat(Keys.Left, 9).Concat(new[] { Keys.Down, Keys.Left }).ToArray());
                 Assert.Equal(3, SystemVars.g_MaxCardLevel);
